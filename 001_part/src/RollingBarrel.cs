@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class RollingBarrel : MonoBehaviour {
+
+	public float radius;
+	float c;
+	float speed;
+
+	void Awake(){
+		c = (Mathf.PI * 2) * radius;
+		
+	}
+
+	public void SetSpeed(float speed){
+		this.speed = speed;
+		transform.position += Vector3.up * radius;
+		Burner burner = gameObject.GetComponent<Burner>();
+		burner.Ignite();
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		if(GameData.gameState == GameState.PAUSED){
+			return;
+		}
+
+		float change = speed * Time.deltaTime;
+		transform.position += Vector3.right * change;
+		transform.Rotate(0, 0, RollDistToAngle(change));
+		
+		if( transform.position.x < -3 || 
+		   transform.position.x >  12)
+		{
+			Destroy(gameObject);
+		}
+	}
+
+	private float RollDistToAngle(float rollDist)
+	{
+		return (rollDist / c) * 360.0f;
+	}
+}
