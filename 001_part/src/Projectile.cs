@@ -72,7 +72,7 @@ public class Projectile : MonoBehaviour
 
 		for(int i = 0; i < projectileComponents.Length; i++){
 			ProjectileComponent pc = projectileComponents[i];
-			if(pc.minLevel < level || pc.maxLevel > level){
+			if(pc.minLevel > level || pc.maxLevel < level){
 				Destroy(pc);
 			}
 		}

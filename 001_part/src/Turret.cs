@@ -106,7 +106,7 @@ public class Turret : MonoBehaviour {
 	
 		// Outside the Running state the cycle is skipped but still rescheduled, so the turret
 		// resumes later.
-		if (GameData.gameState == GameData.State.Running)
+		if (GameData.gameState == GameState.Running)
 		{
 	
 		// Animate upwards
@@ -179,7 +179,7 @@ public class Turret : MonoBehaviour {
 	void Fire(bool diagonal)
 	{
 		// Don't fire if dead
-		if (isDead || turretTop == null || projectile == null || GameData.gameState != GameData.State.Running)
+		if (isDead || turretTop == null || projectile == null || GameData.gameState != GameState.Running)
 			return;
 	
 		foreach(Transform emitter in emitters)

@@ -1,0 +1,8 @@
+public enum AchievementType
+{
+	SIDEKICK,
+	HERO,
+	BERSERKER,
+	SMASH,
+	SHIELD
+}

@@ -1,0 +1,8 @@
+public enum FencingType
+{
+	Interior,
+	Entrance,
+	Exit,
+	DoubleEntrance,
+	DoubleExit
+}

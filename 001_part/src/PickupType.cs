@@ -1,0 +1,6 @@
+public enum PickupType
+{
+	Speed,
+	Shield,
+	Magnet
+}

@@ -1,0 +1,6 @@
+// Left: cars face and drive toward -x.
+public enum RoadDirection
+{
+	Left,
+	Right
+}

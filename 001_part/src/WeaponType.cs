@@ -1,0 +1,10 @@
+public enum WeaponType
+{
+	Pistol,
+	M16,
+	Shotgun,
+	Laser,
+	RPG,
+	Chainsaw,
+	Lightning
+}
