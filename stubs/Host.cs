@@ -9,6 +9,8 @@ using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+#pragma warning disable SYSLIB0050 // the engine keeps the fields that [Serializable] and [NonSerialized] mark
+
 namespace UnityEngine
 {
 	public sealed class Coroutine

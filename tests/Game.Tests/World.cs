@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The scene every test shares, loaded once as the start loads it, with progress saved to a new
+// file. Tests that need the player alone move it to an empty stretch past z = 900, far from the
+// level, and Clear that stretch when done.
+static class World
+{
+	static Scene scene;
+
+	public static Scene Scene
+	{
+		get
+		{
+			if (scene == null)
+			{
+				PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+				UnityEngine.Random.InitState(7);
+				scene = Scene.Build();
+				HostLoop.StepFrame();
+			}
+			return scene;
+		}
+	}
+
+	public static void Run(float seconds) { HostLoop.Run(seconds); }
+
+	// A bare prison row (no enemies, all walkable) at z = index, with the player three rows before.
+	public static Slice AloneWith(int index = 1000)
+	{
+		Scene.player.transform.position = new Vector3(5, 0, index - 3);
+		Slice row = Scene.factory.CreateSlice(5).GetComponent<Slice>();
+		row.index = index;
+		row.transform.position += Vector3.forward * index;
+		return row;
+	}
+
+	public static void Clear()
+	{
+		foreach (Component c in HostLoop.Live<Component>())
+			if (c.transform.position.z > 900 && c.gameObject != Scene.player.gameObject && c.transform.parent == null) UnityEngine.Object.Destroy(c.gameObject);
+		HostLoop.StepFrame();
+	}
+
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+}
