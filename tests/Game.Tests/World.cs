@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,18 @@ static class World
 		row.index = index;
 		row.transform.position += Vector3.forward * index;
 		return row;
+	}
+
+	// Live components in the empty stretch; line effects by where their line runs.
+	public static List<T> Near<T>() where T : Component
+	{
+		return HostLoop.Live<T>().FindAll(c => c.transform.position.z > 900 || c.GetComponentsInChildren<LineRenderer>().Any(l => l.positions.Any(p => p.z > 900)));
+	}
+
+	public static void Discard(Slice row)
+	{
+		foreach (Enemy e in row.enemies) UnityEngine.Object.Destroy(e.gameObject);
+		UnityEngine.Object.Destroy(row.gameObject);
 	}
 
 	public static void Clear()

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class LevelTests
+{
+	static List<Slice> Level { get { Scene s = World.Scene; return LevelGenerator.rows; } }
+
+	static List<T> At<T>(Slice row, int x) where T : Component
+	{
+		return row.GetComponentsInChildren<T>().Where(c => Mathf.Round(c.transform.position.x) == x && c.gameObject != row.gameObject).ToList();
+	}
+
+	static int Kills()
+	{
+		GameData.Save();
+		return PlayerPrefs.GetInt("hawkKills");
+	}
+
+	[Fact]
+	public void TheStartBuildsOneRowPerIndexThroughAllSixSections()
+	{
+		List<Slice> rows = Level;
+		Assert.Equal(47, rows.Count);
+		for (int i = 0; i < rows.Count; i++)
+		{
+			Assert.Equal(i, rows[i].index);
+			Assert.Equal(i, rows[i].transform.position.z);
+		}
+		Assert.Equal(new[] { "Town", "Road", "Graveyard", "Prison", "Tesla", "Camp" }, rows.Select(r => r.GetType().Name).Distinct());
+		List<string> printed = Program.Rows();
+		Assert.Equal(48, printed.Count);
+		Assert.Matches("^ 46 Camp +[.#E$C]{10}$", printed[47]);
+		Assert.Contains(printed, line => line.Contains("E"));
+		Assert.Contains(printed, line => line.Contains("C"));
+	}
+
+	[Fact]
+	public void ThereIsAWalkablePathFromTheFirstRowToTheLast()
+	{
+		List<Slice> rows = Level;
+		bool[] reached = (bool[])rows[0].walkability.Clone();
+		for (int z = 1; z < rows.Count; z++)
+		{
+			bool[] next = new bool[10];
+			for (int x = 0; x < 10; x++) next[x] = reached[x] && rows[z].walkability[x];
+			for (int pass = 0; pass < 10; pass++)
+				for (int x = 0; x < 10; x++)
+					next[x] |= rows[z].walkability[x] && ((x > 0 && next[x - 1]) || (x < 9 && next[x + 1]));
+			Assert.True(next.Any(c => c), "no way from row " + (z - 1) + " into row " + z);
+			reached = next;
+		}
+	}
+
+	[Fact]
+	public void RowsKeepThePathTheyAreHandedAndHandOnOneWalkableColumn()
+	{
+		Scene scene = World.Scene;
+		for (int n = 0; n < 20; n++)
+		{
+			bool[] handed = new bool[10];
+			handed[n % 10] = true;
+			Slice row = Graveyard.CreateGraves(1000 + n, handed);
+			Assert.True(row.walkability[n % 10]);
+			Assert.Single(row.traversability, true);
+			Assert.True(row.walkability[Array.IndexOf(row.traversability, true)]);
+			for (int x = 0; x < 10; x++)
+				Assert.Equal(!row.walkability[x], At<Obstacle>(row, x).Count > 0);
+		}
+		World.Clear();
+	}
+
+	[Fact]
+	public void EnemiesStandOnClaimedWalkableColumns()
+	{
+		World.Run(1);
+		foreach (Enemy e in HostLoop.Live<Enemy>())
+		{
+			Assert.True(e.targetSlice.walkability[e.curClaim]);
+			Assert.False(e.targetSlice.IsFree(e.curClaim));
+		}
+	}
+
+	[Fact]
+	public void SliceRulesForCoinsDeathLanesAndSpecialObstacles()
+	{
+		Slice row = World.AloneWith();
+		Assert.Equal(-1, row.GetRandomDeathIndex());
+		row.AddCoin(4);
+		Assert.Equal("coin(Clone)", At<Pickup>(row, 4).Single().name);
+		for (int x = 0; x < 9; x++) row.createObstacle(x, 0, 0);
+		for (int n = 0; n < 20; n++) Assert.InRange(row.GetRandomDeathIndex(), 0, 8);
+		Assert.NotNull(row.createSpecialObstacleAnywhere(0));
+		Assert.False(row.walkability[9]);
+		Assert.Null(row.createSpecialObstacleAnywhere(0));
+		World.Clear();
+	}
+
+	[Fact]
+	public void PrisonSpansAndRooms()
+	{
+		Prison.Span span = new Prison.Span { start = 2, end = 6 };
+		Assert.True(span.Contains(2) && span.Contains(6) && !span.Contains(7));
+		Assert.True(span.Touches(1) && span.Touches(7) && !span.Touches(8));
+		Assert.Equal(5, span.Width());
+		Assert.Null(new Prison.Span { start = 0, end = 1 }.RandomSubSpan(3, 6));
+		for (int n = 0; n < 20; n++)
+		{
+			Prison.Span sub = new Prison.Span { start = 0, end = 9 }.RandomSubSpan(3, 6);
+			Assert.InRange(sub.Width(), 3, 5);
+			Assert.True(sub.start >= 0 && sub.end <= 9);
+		}
+
+		Prison.Room room = new Prison.Room { xSpan = new Prison.Span { start = 2, end = 6 }, zSpan = new Prison.Span { start = 10, end = 13 } };
+		Assert.Equal(Prison.Room.Component.Corner_SW, room.RoomComponent(2, 10));
+		Assert.Equal(Prison.Room.Component.Corner_NE, room.RoomComponent(6, 13));
+		Assert.Equal(Prison.Room.Component.Entrance, room.RoomComponent(4, 10));
+		Assert.Equal(Prison.Room.Component.Horizontal, room.RoomComponent(3, 13));
+		Assert.Equal(Prison.Room.Component.Vertical_Left, room.RoomComponent(2, 11));
+		Assert.Equal(Prison.Room.Component.None, room.RoomComponent(4, 11));
+		Assert.True(room.Touches(7, 14) && !room.Contains(7, 14));
+	}
+
+	[Fact]
+	public void TownBuildingsRunTheirLengthAndHydrantsAndCarsKeepTheirSpacing()
+	{
+		Scene scene = World.Scene;
+		Town.SetBuildings(2, 0);
+		Town.SetBuildings(4, 0);
+		Assert.Equal(2, Town.LeftBuilding());
+		Slice first = Town.CreateStreetLights(1000, null);
+		Slice second = Town.CreateStreetLights(1001, null);
+		Slice after = Town.CreateStreetLights(1002, null);
+		Assert.Equal(0, Town.LeftBuilding());
+		Assert.Single(At<Transform>(first, -1), t => t.name.StartsWith("building"));
+		Assert.Empty(At<Transform>(second, -1));
+		Assert.Single(At<Transform>(after, -1), t => t.name.StartsWith("fence"));
+
+		Assert.Equal("town14(Clone)", Town.CreateHydrant(1010, null).name);
+		Assert.Equal("town13(Clone)", Town.CreateHydrant(1012, null).name);
+		Slice cars = Town.CreateCarsAndBarrels(1020, null);
+		Slice tooClose = Town.CreateCarsAndBarrels(1021, null);
+		Assert.Single(cars.GetComponentsInChildren<Obstacle>(), o => o.name.StartsWith("hotdog"));
+		Assert.DoesNotContain(tooClose.GetComponentsInChildren<Obstacle>(), o => o.name.StartsWith("hotdog"));
+		World.Clear();
+	}
+
+	[Fact]
+	public void CampLasersComeInPairsAcrossOpenColumnsAndZapTogether()
+	{
+		Slice row = World.AloneWith(1030);
+		Slice entrance = Camp.CreateEntrance(1000, null);
+		List<CampWallLaser> lasers = entrance.GetComponentsInChildren<CampWallLaser>().OrderBy(l => l.transform.position.x).ToList();
+		Assert.True(lasers.Count >= 2 && lasers.Count % 2 == 0);
+		for (int x = 0; x < 10; x++)
+		{
+			bool inGate = Enumerable.Range(0, lasers.Count / 2).Any(k => x >= lasers[2 * k].transform.position.x && x <= lasers[2 * k + 1].transform.position.x);
+			Assert.Equal(!inGate, At<Obstacle>(entrance, x).Any(o => o.name.StartsWith("fence")));
+			Assert.Equal(inGate, entrance.walkability[x]);
+		}
+
+		bool warned = false;
+		for (int frame = 0; frame < 300 && World.Near<Beam>().Count == 0; frame++)
+		{
+			HostLoop.StepFrame();
+			warned |= lasers[0].warningLight.intensity > 0 && lasers[0].warningLight.intensity == lasers[1].warningLight.intensity;
+		}
+		Assert.True(warned);
+		Assert.Equal(2, World.Near<Beam>().Count);
+		Assert.Contains(World.Near<PlayerDamagingCollider>(), p => p.name.StartsWith("laserDamage"));
+		World.Clear();
+	}
+
+	[Fact]
+	public void CampTurretsKeepTheirSpacing()
+	{
+		Scene scene = World.Scene;
+		List<Slice> made = new List<Slice> { Camp.CreateEntrance(47, null), Camp.CreateInterior(48, null), Camp.CreateInterior(49, null) };
+		Assert.Empty(made.SelectMany(r => r.GetComponentsInChildren<Turret>()));
+		bool lastHadTurret = false;
+		int turrets = 0;
+		for (int i = 1000; i < 1030; i++)
+		{
+			bool hasTurret = Camp.CreateInterior(i, null).GetComponentsInChildren<Turret>().Length > 0;
+			Assert.False(lastHadTurret && hasTurret);
+			turrets += hasTurret ? 1 : 0;
+			lastHadTurret = hasTurret;
+		}
+		Assert.True(turrets > 0);
+		made.ForEach(World.Discard);
+		World.Clear();
+	}
+
+	[Fact]
+	public void CarsComeAlongTheirRoadsAndLeaveIt()
+	{
+		List<Car> Cars(int z) { return HostLoop.Live<Car>().Where(c => c.transform.position.z == z && c.Speed() != 0).ToList(); }
+		List<Car> before = Cars(11);
+		World.Run(10);
+		List<Car> after = Cars(11);
+		Assert.Contains(after, c => !before.Contains(c));
+		Assert.Contains(before, c => c == null);
+		Assert.All(after, c => Assert.InRange(c.transform.position.x, -5, 15));
+		Assert.All(after, c => Assert.True(c.Speed() > 0));
+		Assert.All(Cars(12), c => Assert.True(c.Speed() < 0));
+	}
+
+	[Fact]
+	public void AnExplosionSetsACarOffATenthOfASecondLater()
+	{
+		Scene scene = World.Scene;
+		Car car = HostLoop.Live<Car>().First(c => c.transform.position.z == 11 && c.transform.position.x > -4 && c.transform.position.x < 10);
+		List<Gibs> tires = HostLoop.Live<Gibs>();
+		GameObject explosion = (GameObject)Object.Instantiate(scene.explosion, car.transform.position, Quaternion.identity);
+		explosion.GetComponent<BoxCollider>().size = Vector3.one * 0.5f;
+		World.Run(0.05f);
+		Assert.True(car != null);
+		World.Run(0.1f);
+		Assert.True(car == null);
+		List<Gibs> newTires = HostLoop.Live<Gibs>().Where(g => !tires.Contains(g) && g.name.StartsWith("tire")).ToList();
+		Assert.Equal(4, newTires.Count);
+		Assert.All(newTires, g => Assert.True(g.GetComponent<Rigidbody>().velocity.x > 0));
+	}
+
+	[Fact]
+	public void ATurretCanOnlyBeHurtWhileRaisedAndItsKillCountsOnce()
+	{
+		Slice row = World.AloneWith();
+		World.Scene.player.transform.position = new Vector3(0, 0, 997);
+		Turret turret = ((GameObject)Object.Instantiate(World.Scene.turret, new Vector3(5, 0, 1000), Quaternion.identity)).GetComponent<Turret>();
+		turret.health = 100;
+		HostLoop.StepFrame();
+		Assert.False(turret.Damage(1));
+		Assert.Equal(100, turret.health);
+		for (int frame = 0; frame < 300 && turret.health == 100; frame++)
+		{
+			HostLoop.StepFrame();
+			turret.Damage(1);
+		}
+		Assert.Equal(99, turret.health);
+		World.Run(1.2f);
+		Assert.Equal(2, World.Near<EnemyProjectile>().Count);
+
+		int kills = Kills();
+		turret.health = 1;
+		Projectile shot = ((GameObject)Object.Instantiate(World.Scene.heroProjectile)).GetComponent<Projectile>();
+		shot.Init(turret.turretTop.transform.position, Vector3.back, 1, 1);
+		World.Run(0.1f);
+		Assert.True(turret.turretTop == null);
+		Assert.Equal(kills + 1, Kills());
+		Assert.False(turret.Damage(1));
+		World.Clear();
+	}
+
+	[Fact]
+	public void TheTeslaCoilArcsAndItsShockEndsAtItsTime()
+	{
+		Slice row = World.AloneWith();
+		TeslaCoil coil = TeslaCoil.Create(4, 0.2f, 0.4f, 3);
+		coil.transform.position = new Vector3(5, 0, 1000);
+		for (int frame = 0; frame < 300 && World.Near<LightningEffect>().Count == 0; frame++) HostLoop.StepFrame();
+		Assert.NotEmpty(World.Near<GlowEffect>());
+		Assert.True(coil.sparks.All(s => s.isPlaying));
+		GroundShockEffect shock = World.Near<GroundShockEffect>().Last();
+		Assert.True(shock.damage.activeSelf);
+		World.Run(0.45f);
+		Assert.False(shock.damage.activeSelf);
+		Assert.True(shock != null);
+		World.Clear();
+	}
+
+	[Fact]
+	public void RowsAlternateTheirMaterialsAndTeslaTilesMirrorOnOddRows()
+	{
+		List<Slice> rows = Level;
+		Assert.Equal("floorA", rows[0].alternateMaterialParts[0].GetComponent<Renderer>().sharedMaterial.name);
+		Assert.Equal("floorB", rows[1].alternateMaterialParts[0].GetComponent<Renderer>().sharedMaterial.name);
+		Renderer even = Tesla.CreateInterior(1000, null, true).alternateMaterialParts[0].GetComponent<Renderer>();
+		Renderer odd = Tesla.CreateInterior(1001, null, true).alternateMaterialParts[0].GetComponent<Renderer>();
+		Assert.Equal(5, even.material.mainTextureScale.x);
+		Assert.Equal(-5, odd.material.mainTextureScale.x);
+		World.Clear();
+	}
+
+	[Fact]
+	public void FactoryCreatorsMakeNewCopiesAndLogBadIndices()
+	{
+		PrefabFactory f = World.Scene.factory;
+		GameObject a = f.CreateGunner(), b = f.CreateGunner();
+		Assert.NotSame(a, b);
+		Assert.NotSame(f.gunnerPrefab, a);
+		Assert.NotNull(a.GetComponent<Gunner>());
+		Assert.Contains("CreateSlice: Tried to create a non-existent prefab!", World.Log(() => Assert.Null(f.CreateSlice(25))));
+		Assert.Contains("CreateBuilding", World.Log(() => Assert.Null(f.CreateBuilding(-1))));
+		Object.Destroy(a);
+		Object.Destroy(b);
+		HostLoop.StepFrame();
+	}
+
+	[Fact]
+	public void GasStationFlamesBurnAlongTheirSideAndHurtThePlayer()
+	{
+		Slice row = World.AloneWith();
+		World.Scene.player.transform.position = new Vector3(1, 0, 1000);
+		int health = GameData.playerHealth;
+		GameObject emitter = World.Scene.factory.CreateFlameEmitter();
+		emitter.transform.position = new Vector3(2, 0, 1000);
+		emitter.GetComponent<FlameEmitter>().StartEmitting(-3);
+		World.Run(0.1f);
+		BoxCollider flames = World.Near<PlayerDamagingCollider>().Single().GetComponent<BoxCollider>();
+		Assert.Equal(0.5f, flames.transform.position.x);
+		Assert.Equal(3, flames.size.x);
+		Assert.Equal(health - 1, GameData.playerHealth);
+		World.Clear();
+	}
+
+	[Fact]
+	public void RollingBarrelsRollAndBurnAcrossTheRowAndLeaveIt()
+	{
+		Scene scene = World.Scene;
+		GameObject emitter = scene.factory.CreateBarrelEmitter();
+		emitter.transform.position = new Vector3(-3, 0, 1000);
+		emitter.GetComponent<BarrelEmitter>().StartEmitting(4);
+		World.Run(0.05f);
+		RollingBarrel barrel = World.Near<RollingBarrel>().Single();
+		Assert.True(barrel.GetComponent<Burner>().IsBurning());
+		Assert.Equal(0.4f, barrel.transform.position.y, 3);
+		World.Run(1);
+		Assert.InRange(barrel.transform.position.x, 0.9f, 1.2f);
+		Assert.NotEqual(Quaternion.identity, barrel.transform.rotation);
+		World.Run(3);
+		Assert.True(barrel == null);
+		World.Clear();
+	}
+}
