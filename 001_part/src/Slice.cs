@@ -127,8 +127,8 @@ public class Slice : MonoBehaviour
 
 	/// <summary>
 	/// openings (true: open) are columns the caller fences itself. Without them the type decides:
-	/// Interior leaves the row open, Entrance and Exit fence it but for one column (one the path
-	/// needs, if any), DoubleEntrance and DoubleExit fence all but the two door pairs. Side fences
+	/// Interior leaves the row open, Entrance and Exit fence it but for one inner column (one the
+	/// path needs, if any), DoubleEntrance and DoubleExit fence all but the two door pairs. Side fences
 	/// then stand outside the row when outside, else on the edge columns, which they close.
 	/// </summary>
 	public void makeFencing(FencingType type, bool outside, bool[] openings, bool left, bool right)
@@ -156,7 +156,7 @@ public class Slice : MonoBehaviour
 		else
 		{
 			List<int> needed = new List<int>();
-			for (int i = 0; i < width; i++)
+			for (int i = 1; i < width - 1; i++)
 			{
 				if (traversability[i])
 					needed.Add(i);
@@ -186,7 +186,7 @@ public class Slice : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts count obstacles on columns that are free and not needed by the path, then a coin and,
+	/// Puts count obstacles on free columns away from the path (see freeColumn), then a coin and,
 	/// one time in four, another pickup on free walkable columns.
 	/// </summary>
 	public void makeInterior(int count, bool coin = true, bool pickup = true)
@@ -274,8 +274,8 @@ public class Slice : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On a random column that is free and not needed by the path, which it then blocks; null when
-	/// there is none.
+	/// On a random free column away from the path (see freeColumn), which it then blocks; null
+	/// when there is none.
 	/// </summary>
 	public GameObject createSpecialObstacleAnywhere(int type)
 	{
@@ -325,13 +325,15 @@ public class Slice : MonoBehaviour
 		return lanes.Count == 0 ? -1 : lanes[Random.Range(0, lanes.Count)];
 	}
 
-	// A random free column, also left alone by the path when forObstacle; -1 when there is none.
+	// A random free column; -1 when there is none. An obstacle also keeps off the path's columns
+	// and their neighbours, so that the path can still turn aside when the next row blocks it.
 	private int freeColumn(bool forObstacle)
 	{
 		List<int> free = new List<int>();
 		for (int i = 0; i < walkability.Length; i++)
 		{
-			if (IsFree(i) && !(forObstacle && traversability[i]))
+			bool nearPath = traversability[i] || (i > 0 && traversability[i - 1]) || (i < walkability.Length - 1 && traversability[i + 1]);
+			if (IsFree(i) && !(forObstacle && nearPath))
 				free.Add(i);
 		}
 		return free.Count == 0 ? -1 : free[Random.Range(0, free.Count)];
