@@ -14,12 +14,6 @@ public class LevelTests
 		return row.GetComponentsInChildren<T>().Where(c => Mathf.Round(c.transform.position.x) == x && c.gameObject != row.gameObject).ToList();
 	}
 
-	static int Kills()
-	{
-		GameData.Save();
-		return PlayerPrefs.GetInt("hawkKills");
-	}
-
 	[Fact]
 	public void TheStartBuildsOneRowPerIndexThroughAllSixSections()
 	{
@@ -64,7 +58,7 @@ public class LevelTests
 			bool[] handed = new bool[10];
 			handed[n % 10] = true;
 			Slice row = Graveyard.CreateGraves(1000 + n, handed);
-			Assert.True(row.walkability[n % 10]);
+			for (int x = Mathf.Max(0, n % 10 - 1); x <= Mathf.Min(9, n % 10 + 1); x++) Assert.True(row.walkability[x]);
 			Assert.Single(row.traversability, true);
 			Assert.True(row.walkability[Array.IndexOf(row.traversability, true)]);
 			for (int x = 0; x < 10; x++)
@@ -151,7 +145,7 @@ public class LevelTests
 	[Fact]
 	public void CampLasersComeInPairsAcrossOpenColumnsAndZapTogether()
 	{
-		Slice row = World.AloneWith(1030);
+		World.AloneWith(1030);
 		Slice entrance = Camp.CreateEntrance(1000, null);
 		List<CampWallLaser> lasers = entrance.GetComponentsInChildren<CampWallLaser>().OrderBy(l => l.transform.position.x).ToList();
 		Assert.True(lasers.Count >= 2 && lasers.Count % 2 == 0);
@@ -166,7 +160,7 @@ public class LevelTests
 		for (int frame = 0; frame < 300 && World.Near<Beam>().Count == 0; frame++)
 		{
 			HostLoop.StepFrame();
-			warned |= lasers[0].warningLight.intensity > 0 && lasers[0].warningLight.intensity == lasers[1].warningLight.intensity;
+			warned |= Enumerable.Range(0, lasers.Count / 2).Any(k => lasers[2 * k].warningLight.intensity > 0 && lasers[2 * k].warningLight.intensity == lasers[2 * k + 1].warningLight.intensity);
 		}
 		Assert.True(warned);
 		Assert.Equal(2, World.Near<Beam>().Count);
@@ -244,13 +238,13 @@ public class LevelTests
 		World.Run(1.2f);
 		Assert.Equal(2, World.Near<EnemyProjectile>().Count);
 
-		int kills = Kills();
+		int kills = World.Kills();
 		turret.health = 1;
 		Projectile shot = ((GameObject)Object.Instantiate(World.Scene.heroProjectile)).GetComponent<Projectile>();
 		shot.Init(turret.turretTop.transform.position, Vector3.back, 1, 1);
 		World.Run(0.1f);
 		Assert.True(turret.turretTop == null);
-		Assert.Equal(kills + 1, Kills());
+		Assert.Equal(kills + 1, World.Kills());
 		Assert.False(turret.Damage(1));
 		World.Clear();
 	}

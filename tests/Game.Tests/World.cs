@@ -31,10 +31,10 @@ static class World
 
 	public static void Run(float seconds) { HostLoop.Run(seconds); }
 
-	// A bare prison row (no enemies, all walkable) at z = index, with the player three rows before.
+	// A bare prison row (no enemies, all walkable) at z = index, the player standing at (5, 0, 997).
 	public static Slice AloneWith(int index = 1000)
 	{
-		Scene.player.transform.position = new Vector3(5, 0, index - 3);
+		Scene.player.transform.position = new Vector3(5, 0, 997);
 		Slice row = Scene.factory.CreateSlice(5).GetComponent<Slice>();
 		row.index = index;
 		row.transform.position += Vector3.forward * index;
@@ -58,6 +58,13 @@ static class World
 		foreach (Component c in HostLoop.Live<Component>())
 			if (c.transform.position.z > 900 && c.gameObject != Scene.player.gameObject && c.transform.parent == null) UnityEngine.Object.Destroy(c.gameObject);
 		HostLoop.StepFrame();
+	}
+
+	// Kills recorded for the current character (HAWK), as saved.
+	public static int Kills()
+	{
+		GameData.Save();
+		return PlayerPrefs.GetInt("hawkKills");
 	}
 
 	public static string Log(Action action)
