@@ -103,7 +103,12 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			fetch = url.StartsWith("file://") ? File.ReadAllBytesAsync(new Uri(url).LocalPath) : client.GetByteArrayAsync(url);
+			fetch = Fetch(url);
+		}
+
+		static async Task<byte[]> Fetch(string url)
+		{
+			return url.StartsWith("file://") ? await File.ReadAllBytesAsync(new Uri(url).LocalPath) : await client.GetByteArrayAsync(url);
 		}
 
 		public string url { get; }
