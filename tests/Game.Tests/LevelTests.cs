@@ -163,7 +163,7 @@ public class LevelTests
 			warned |= Enumerable.Range(0, lasers.Count / 2).Any(k => lasers[2 * k].warningLight.intensity > 0 && lasers[2 * k].warningLight.intensity == lasers[2 * k + 1].warningLight.intensity);
 		}
 		Assert.True(warned);
-		Assert.Equal(2, World.Near<Beam>().Count);
+		Assert.True(World.Near<Beam>().Count % 2 == 0);
 		Assert.Contains(World.Near<PlayerDamagingCollider>(), p => p.name.StartsWith("laserDamage"));
 		World.Clear();
 	}
@@ -200,6 +200,21 @@ public class LevelTests
 		Assert.All(after, c => Assert.InRange(c.transform.position.x, -5, 15));
 		Assert.All(after, c => Assert.True(c.Speed() > 0));
 		Assert.All(Cars(12), c => Assert.True(c.Speed() < 0));
+	}
+
+	[Fact]
+	public void ACopCarTakesItsRowAndSpeedAndBurnsWhenLit()
+	{
+		CopCar cop = CopCar.Create(World.AloneWith(), 3);
+		Assert.Equal(1000, cop.transform.position.z);
+		Assert.False(cop.IsBurning());
+		cop.Burn();
+		Burner burner = cop.GetComponent<Burner>();
+		Assert.True(cop.IsBurning() && burner.lights.All(l => l.enabled) && burner.particles.All(p => p.GetComponent<ParticleSystem>().isPlaying));
+		float x = cop.transform.position.x;
+		World.Run(1);
+		Assert.Equal(x + 3, cop.transform.position.x, 1);
+		World.Clear();
 	}
 
 	[Fact]

@@ -13,6 +13,7 @@ using Xunit;
 static class World
 {
 	static Scene scene;
+	static HashSet<GameObject> loaded;
 
 	public static Scene Scene
 	{
@@ -23,6 +24,7 @@ static class World
 				PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
 				UnityEngine.Random.InitState(7);
 				scene = Scene.Build();
+				loaded = new HashSet<GameObject>(HostLoop.Live<Component>().Select(c => c.gameObject));
 				HostLoop.StepFrame();
 			}
 			return scene;
@@ -30,6 +32,17 @@ static class World
 	}
 
 	public static void Run(float seconds) { HostLoop.Run(seconds); }
+
+	// Frames until done, giving real fetches (WWW) up to five seconds of this machine's time.
+	public static void Until(Func<bool> done)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 5)
+		{
+			HostLoop.StepFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+	}
 
 	// A bare prison row (no enemies, all walkable) at z = index, the player standing at (5, 0, 997).
 	public static Slice AloneWith(int index = 1000)
@@ -56,7 +69,7 @@ static class World
 	public static void Clear()
 	{
 		foreach (Component c in HostLoop.Live<Component>())
-			if (c.transform.position.z > 900 && c.gameObject != Scene.player.gameObject && c.transform.parent == null) UnityEngine.Object.Destroy(c.gameObject);
+			if (c.transform.position.z > 900 && !loaded.Contains(c.gameObject) && c.transform.parent == null) UnityEngine.Object.Destroy(c.gameObject);
 		HostLoop.StepFrame();
 	}
 
