@@ -40,6 +40,7 @@ public static class Program
 			{ 4.5f, () => { GameData.newCharacterAvailable = 1; } },
 			{ 5.0f, () => InputManager.ActiveDevice.AnyButton.Press() },
 			{ 6.0f, () => scene.flashButton.CharButtonPressed() },
+			{ 7.0f, () => { Debug.Log("Host: the app goes to the background and comes back"); HostLoop.Pause(true); HostLoop.Pause(false); } },
 		};
 
 		for (int second = 1; HostLoop.frame * HostLoop.Step < seconds; )

@@ -35,6 +35,18 @@ public class SavedProgressTests
 	}
 
 	[Fact]
+	public void GoingToTheBackgroundSavesProgress()
+	{
+		Scene scene = World.Scene;
+		GameData.Save();
+		GameData.AddCoins(3);
+		HostLoop.Pause(false);
+		Assert.DoesNotContain("numCoins=i:" + GameData.GetNumCoins(), File.ReadAllText(PlayerPrefs.path));
+		HostLoop.Pause(true);
+		Assert.Contains("numCoins=i:" + GameData.GetNumCoins(), File.ReadAllText(PlayerPrefs.path));
+	}
+
+	[Fact]
 	public void XpLevelsAndWhatTheyNeed()
 	{
 		Scene scene = World.Scene;
