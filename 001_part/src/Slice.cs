@@ -193,15 +193,17 @@ public class Slice : MonoBehaviour
 	{
 		for (int n = 0; n < count; n++)
 		{
-			int x = freeColumn(true);
-			if (x < 0)
+			int column = freeColumn(true);
+			if (column < 0)
 				break;
-			createObstacle(x, -1, Random.Range(0, 4));
+			createObstacle(column, -1, Random.Range(0, 4));
 		}
-		if (coin && freeColumn(false) >= 0)
-			AddCoin(freeColumn(false));
-		if (pickup && Random.Range(0, 4) == 0 && freeColumn(false) >= 0)
-			place(PrefabFactory.Instance.CreatePickup_Random_NoCoin(), freeColumn(false), 0);
+		int x = freeColumn(false);
+		if (coin && x >= 0)
+			AddCoin(x);
+		x = freeColumn(false);
+		if (pickup && Random.Range(0, 4) == 0 && x >= 0)
+			place(PrefabFactory.Instance.CreatePickup_Random_NoCoin(), x, 0);
 	}
 
 	/// <summary>
