@@ -366,21 +366,21 @@ public static class HostLoop
 	// when one has a moving body.
 	static void Contacts()
 	{
-		List<Collider> all = new List<Collider>(Colliders());
+		// Each collider's box and body, worked out once a frame.
+		List<(Collider c, Rigidbody body, Vector3 min, Vector3 max)> all = new List<(Collider, Rigidbody, Vector3, Vector3)>();
+		foreach (Collider c in Colliders())
+			if (c.Bounds(out Vector3 min, out Vector3 max)) all.Add((c, c.Body, min, max));
 		HashSet<(int, int)> current = new HashSet<(int, int)>();
 		List<(Collider, Collider)> started = new List<(Collider, Collider)>();
-		foreach (Collider a in all)
+		foreach (var a in all)
 		{
-			Rigidbody body = a.Body;
-			if (!a.isTrigger && (body == null || body.isKinematic)) continue;
-			if (!a.Bounds(out Vector3 amin, out Vector3 amax)) continue;
-			foreach (Collider b in all)
+			if (!a.c.isTrigger && (a.body == null || a.body.isKinematic)) continue;
+			foreach (var b in all)
 			{
-				if (a == b || !b.Bounds(out Vector3 bmin, out Vector3 bmax)) continue;
-				if (body != null && b.Body == body) continue;
-				if (amax.x <= bmin.x || bmax.x <= amin.x || amax.y <= bmin.y || bmax.y <= amin.y || amax.z <= bmin.z || bmax.z <= amin.z) continue;
-				(int, int) key = a.id < b.id ? (a.id, b.id) : (b.id, a.id);
-				if (current.Add(key) && !touching.Contains(key)) started.Add((a, b));
+				if (a.c == b.c || (a.body != null && b.body == a.body)) continue;
+				if (a.max.x <= b.min.x || b.max.x <= a.min.x || a.max.y <= b.min.y || b.max.y <= a.min.y || a.max.z <= b.min.z || b.max.z <= a.min.z) continue;
+				(int, int) key = a.c.id < b.c.id ? (a.c.id, b.c.id) : (b.c.id, a.c.id);
+				if (current.Add(key) && !touching.Contains(key)) started.Add((a.c, b.c));
 			}
 		}
 		touching = current;
