@@ -28,14 +28,14 @@ public static class Program
 		Obstacle target = null;
 		SortedList<float, Action> plan = new SortedList<float, Action>
 		{
-			{ 0.5f, () => scene.player.Tap(Vector3.forward) },
-			{ 1.0f, () => scene.player.Tap(Vector3.forward) },
+			{ 0.5f, () => target = Aim(scene, FindObjectsOfType<Obstacle>().FindAll(o => o.destructible), "shotgun") },
+			{ 1.0f, () => { Debug.Log("Host: tap, the shotgun fires ahead"); scene.player.Tap(Vector3.forward); } },
 			{ 1.2f, () => { scene.services.ShowTopScores(); scene.services.ShowAchievements(); } },
 			{ 1.4f, () => { Debug.Log("Shop: special offer " + scene.specialOfferPrice.text); scene.purchaser.BuyNoAds(); scene.purchaser.BuySpecialOffer(); scene.purchaser.RestorePurchases(); } },
 			{ 1.5f, () => Aim(scene, FindObjectsOfType<Enemy>(), "beam hero") },
 			{ 2.0f, () => InputManager.ActiveDevice.AnyButton.Press() },
 			{ 2.5f, () => InputManager.ActiveDevice.DPad.Press() },
-			{ 3.0f, () => { scene.player.hero = scene.projectileHero; target = Aim(scene, FindObjectsOfType<Obstacle>().FindAll(o => o.destructible), "projectile hero"); } },
+			{ 3.0f, () => { scene.player.hero = scene.projectileHero; Aim(scene, FindObjectsOfType<Enemy>(), "projectile hero"); } },
 			{ 4.0f, () => { scene.recording.TakeScreenshot(DeathCamera.Instance); scene.recording.ShareScreenshot(); } },
 			{ 4.5f, () => { GameData.newCharacterAvailable = 1; } },
 			{ 5.0f, () => InputManager.ActiveDevice.AnyButton.Press() },
@@ -53,7 +53,7 @@ public static class Program
 			}
 			if (!ReferenceEquals(target, null) && target == null)
 			{
-				Debug.Log("Host: the projectile took the last of " + target.name + "'s health, and it is gone");
+				Debug.Log("Host: the shots took the last of " + target.name + "'s health, and it is gone");
 				target = null;
 			}
 			if (Time.time >= second)
@@ -70,7 +70,7 @@ public static class Program
 
 	static List<T> FindObjectsOfType<T>() { return HostLoop.Live<T>(); }
 
-	// Taps toward the nearest target with no obstacle between.
+	// Taps toward the nearest target with no obstacle or other enemy between.
 	static T Aim<T>(Scene scene, List<T> targets, string who) where T : Component
 	{
 		Vector3 from = scene.player.transform.position + Vector3.up * 0.5f;
@@ -79,7 +79,7 @@ public static class Program
 		{
 			Vector3 to = t.transform.position + Vector3.up * 0.5f;
 			RaycastHit hit;
-			bool blocked = Physics.Linecast(from, to, out hit, 1 << Scene.Obstacles) && hit.collider.gameObject != t.gameObject;
+			bool blocked = Physics.Linecast(from, to, out hit, 1 << Scene.Obstacles | 1 << Scene.Enemies) && hit.collider.gameObject != t.gameObject;
 			if (!blocked && (best == null || (to - from).sqrMagnitude < (best.transform.position + Vector3.up * 0.5f - from).sqrMagnitude)) best = t;
 		}
 		if (best == null) return null;

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public class Scene
 {
-	public const int Enemies = 9, Obstacles = 10, Turrets = 11;
+	public const int Player = 8, Enemies = 9, Obstacles = 10, Turrets = 11, PlayerShots = 12;
 
 	public PrefabFactory factory;
 	public MainPlayer player;
@@ -248,7 +248,7 @@ public class Scene
 	GameObject HeroProjectile()
 	{
 		GameObject g = Blank("heroProjectile");
-		Box(g, 0, 0.3f, true, 0);
+		Box(g, 0, 0.3f, true, PlayerShots);
 		Projectile p = With<Projectile>(g);
 		p.speed = 10;
 		p.timeToLive = 2;
@@ -433,6 +433,9 @@ public class Scene
 	public static Scene Build()
 	{
 		Scene scene = new Scene();
+		// The project's physics settings: the player's shots pass the player and each other.
+		Physics.IgnoreLayerCollision(PlayerShots, Player);
+		Physics.IgnoreLayerCollision(PlayerShots, PlayerShots);
 		HostLoop.BeginLoad();
 		With<GameData>(Obj("GameData"));
 		scene.services = With<GameServiceManager>(Obj("GameServices"));
@@ -445,7 +448,7 @@ public class Scene
 
 		// The player stands before the first row, facing it.
 		GameObject player = Obj("Player", null, 5, 0, -1);
-		Box(player, 0.5f, 0.8f, false, 8);
+		Box(player, 0.5f, 0.8f, false, Player);
 		scene.player = With<MainPlayer>(player);
 		GameObject beamHero = Obj("BeamHero", player);
 		scene.beamHero = With<BeamHero>(beamHero);

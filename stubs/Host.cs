@@ -363,7 +363,7 @@ public static class HostLoop
 	}
 
 	// A trigger that starts to overlap another collider tells both; so do two solid colliders
-	// when one has a moving body.
+	// when one has a moving body. Layers that the matrix keeps apart never touch.
 	static void Contacts()
 	{
 		// Each collider's box and body, worked out once a frame.
@@ -377,7 +377,7 @@ public static class HostLoop
 			if (!a.c.isTrigger && (a.body == null || a.body.isKinematic)) continue;
 			foreach (var b in all)
 			{
-				if (a.c == b.c || (a.body != null && b.body == a.body)) continue;
+				if (a.c == b.c || (a.body != null && b.body == a.body) || Physics.Ignored(a.c.gameObject.layer, b.c.gameObject.layer)) continue;
 				if (a.max.x <= b.min.x || b.max.x <= a.min.x || a.max.y <= b.min.y || b.max.y <= a.min.y || a.max.z <= b.min.z || b.max.z <= a.min.z) continue;
 				(int, int) key = a.c.id < b.c.id ? (a.c.id, b.c.id) : (b.c.id, a.c.id);
 				if (current.Add(key) && !touching.Contains(key)) started.Add((a.c, b.c));

@@ -1,6 +1,6 @@
 // Stand-in for the engine's physics: axis-aligned box colliders, rigidbodies that move by their
-// velocity, ray and line casts by layer mask. HostLoop moves the bodies and sends the contact
-// messages each frame.
+// velocity, ray and line casts by layer mask, and a layer collision matrix. HostLoop moves the
+// bodies and sends the contact messages each frame, skipping the pairs the matrix keeps apart.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -70,6 +70,16 @@ namespace UnityEngine
 
 	public static class Physics
 	{
+		// The layer collision matrix: pairs of layers whose colliders never touch.
+		static readonly bool[,] ignored = new bool[32, 32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		{
+			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+		}
+
+		internal static bool Ignored(int layer1, int layer2) { return ignored[layer1, layer2]; }
+
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();

@@ -136,6 +136,17 @@ public class Enemy : MonoBehaviour
 		isTurning = true;
 	}
 
+	// A hero's or weapon's shot hits as the beam does, pushing along its flight; a kill is recorded.
+	void OnTriggerEnter(Collider other)
+	{
+		Projectile shot = other.GetComponent<Projectile>();
+		if (shot == null)
+			return;
+		Hero hero = MainPlayer.Instance != null ? MainPlayer.Instance.hero : null;
+		if (Damage(shot.Damage(), shot.transform.position, shot.transform.forward * 100 * shot.ForceMultiplier(), hero != null ? hero.primaryAttackDestructionEffect : null, true))
+			GameServiceManager.Instance.RecordKill();
+	}
+
 	/// <summary>
 	/// Lowers health; the killing hit frees the enemy's cell, spawns the effect at the hit point
 	/// pushed by force (and the score tag when showScoreTag), removes the enemy and returns true.

@@ -14,6 +14,7 @@ public class ProjectileWeapon : Weapon {
 			for(int i = 0; i < concurrentShots; i++){
 				Vector3 shotDir = Quaternion.AngleAxis((((float)(i + 0.5f) / (float)concurrentShots) * spreadAngle) - (spreadAngle * 0.5f), Vector3.up) * direction; 
 				GameObject projectile = (Instantiate(projectileObject, visualOrigin, Quaternion.LookRotation(shotDir)) as GameObject);
+				projectile.GetComponent<Projectile>().Init(visualOrigin, shotDir, damage, forceMultiplier, 0);
 			}
 		}
 

@@ -2,12 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// A weapon the player holds. Its ammo meter goes to PowerupsGUI when it is taken up and after
-/// every shot.
+/// every shot. Its shots deal damage and push by forceMultiplier.
 /// </summary>
 public abstract class Weapon : MonoBehaviour
 {
 	public WeaponType weaponType;
 	public int ammo;
+	public int damage = 1;
+	public float forceMultiplier = 1;
 
 	void Start()
 	{

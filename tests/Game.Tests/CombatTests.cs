@@ -177,6 +177,68 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AHeroShotKillsTheEnemyItHitsAndEnemyBulletsDoNot()
+	{
+		Scene scene = World.Scene;
+		scene.player.hero = scene.projectileHero;
+		scene.player.weapon = null;
+		Enemy zombie = Put(World.AloneWith(), 5, 0);
+		Object.Instantiate(scene.enemyBullet).GetComponent<EnemyProjectile>().Init(zombie.transform.position + new Vector3(0, 0.5f, -1), Vector3.forward);
+		int kills = World.Kills();
+		World.Run(0.3f);
+		Assert.True(zombie != null);
+		scene.player.Tap(Vector3.forward);
+		World.Run(0.3f);
+		Assert.True(zombie == null);
+		Assert.Equal(kills + 1, World.Kills());
+		scene.player.hero = scene.beamHero;
+		World.Clear();
+	}
+
+	[Fact]
+	public void TheWeaponsShotsHitWhatIsInTheirWayAndTheRestGoAfterTheirTimeToLive()
+	{
+		Scene scene = World.Scene;
+		Slice row = World.AloneWith(1005);
+		Enemy zombie = Put(row, 6, 0);
+		row.createObstacle(4, 0, 0, 1);
+		Obstacle crate = row.GetComponentInChildren<Obstacle>();
+		scene.weapon.ammo = 2;
+		scene.player.weapon = scene.weapon;
+		int kills = World.Kills();
+		scene.player.Tap(Vector3.forward);
+		World.Run(1);
+		Assert.True(crate == null && zombie == null);
+		Assert.Equal(kills + 1, World.Kills());
+		Projectile miss = World.Near<Projectile>().Single();
+		World.Run(0.95f);
+		Assert.True(miss != null && miss.transform.position.z > 1015);
+		World.Run(0.1f);
+		Assert.True(miss == null);
+		scene.player.weapon = null;
+		World.Clear();
+	}
+
+	[Fact]
+	public void ThePlayersShotsPassThePlayerAndEachOther()
+	{
+		Scene scene = World.Scene;
+		World.AloneWith();
+		scene.weapon.ammo = 2;
+		scene.player.weapon = scene.weapon;
+		scene.player.Tap(Vector3.forward);
+		World.Run(0.1f);
+		Assert.Equal(3, World.Near<Projectile>().Count);
+		scene.player.weapon = null;
+		scene.player.hero = scene.projectileHero;
+		scene.player.Tap(Vector3.back);
+		World.Run(0.3f);
+		Assert.True(World.Near<Projectile>().Single(p => p.transform.forward == Vector3.back).transform.position.z < 996);
+		scene.player.hero = scene.beamHero;
+		World.Clear();
+	}
+
+	[Fact]
 	public void TheWeaponSpreadsItsShotsReportsItsAmmoAndSaysWhenItIsEmpty()
 	{
 		Scene scene = World.Scene;
