@@ -126,7 +126,8 @@ public class Slice : MonoBehaviour
 	}
 
 	/// <summary>
-	/// openings (true: open) are columns the caller fences itself. Without them the type decides:
+	/// openings (true: open) are columns the caller fences itself, whose fences then decide
+	/// walkability; the caller's array is left as it is. Without them the type decides:
 	/// Interior leaves the row open, Entrance and Exit fence it but for one inner column (one the
 	/// path needs, if any), DoubleEntrance and DoubleExit fence all but the two door pairs. Side fences
 	/// then stand outside the row when outside, else on the edge columns, which they close.
@@ -135,13 +136,7 @@ public class Slice : MonoBehaviour
 	{
 		int width = walkability.Length;
 		if (openings != null)
-		{
-			for (int i = 0; i < width; i++)
-			{
-				walkability[i] = walkability[i] && openings[i];
-			}
 			return;
-		}
 
 		bool[] open = new bool[width];
 		if (type == FencingType.Interior)
@@ -268,10 +263,11 @@ public class Slice : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A special obstacle leaves walkability to its caller; flip turns it half round.
+	/// A special obstacle blocks its column, as the others do; flip turns it half round.
 	/// </summary>
 	public GameObject createSpecialObstacle(int x, int type, int rot, bool flip = false)
 	{
+		walkability[x] = false;
 		return place(Instantiate(specialPrefabs[type]), x, rot + (flip ? 2 : 0));
 	}
 
@@ -284,7 +280,6 @@ public class Slice : MonoBehaviour
 		int x = freeColumn(true);
 		if (x < 0)
 			return null;
-		walkability[x] = false;
 		return createSpecialObstacle(x, type, 0);
 	}
 

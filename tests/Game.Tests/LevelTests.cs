@@ -32,10 +32,9 @@ public class LevelTests
 		Assert.Contains(printed, line => line.Contains("C"));
 	}
 
-	[Fact]
-	public void ThereIsAWalkablePathFromTheFirstRowToTheLast()
+	// The first row that a walker from the first row can't step into, or -1.
+	static int FirstClosedRow(List<Slice> rows)
 	{
-		List<Slice> rows = Level;
 		bool[] reached = (bool[])rows[0].walkability.Clone();
 		for (int z = 1; z < rows.Count; z++)
 		{
@@ -44,9 +43,35 @@ public class LevelTests
 			for (int pass = 0; pass < 10; pass++)
 				for (int x = 0; x < 10; x++)
 					next[x] |= rows[z].walkability[x] && ((x > 0 && next[x - 1]) || (x < 9 && next[x + 1]));
-			Assert.True(next.Any(c => c), "no way from row " + (z - 1) + " into row " + z);
+			if (!next.Any(c => c)) return z;
 			reached = next;
 		}
+		return -1;
+	}
+
+	[Fact]
+	public void ThereIsAWalkablePathFromTheFirstRowToTheLast()
+	{
+		Assert.Equal(-1, FirstClosedRow(Level));
+	}
+
+	[Fact]
+	public void PrisonsOfEveryLengthKeepAWayThrough()
+	{
+		Scene scene = World.Scene;
+		for (int seed = 0; seed < 8; seed++)
+			for (int length = 5; length <= 30; length++)
+			{
+				UnityEngine.Random.InitState(seed * 100 + length);
+				Prison.SetLength(length);
+				List<Slice> rows = new List<Slice> { Prison.CreateBlank(1000), Prison.CreateFirst(1001) };
+				for (int i = 0; i < length - 4; i++) rows.Add(Prison.CreateInterior(1002 + i));
+				rows.Add(Prison.CreateLast(1002 + length - 4));
+				rows.Add(Prison.CreateBlank(1003 + length - 4));
+				Assert.True(FirstClosedRow(rows) < 0, "seed " + seed + ", length " + length + ": no way into row " + FirstClosedRow(rows));
+				foreach (Slice row in rows) World.Discard(row);
+				HostLoop.StepFrame();
+			}
 	}
 
 	[Fact]
@@ -152,8 +177,9 @@ public class LevelTests
 		for (int x = 0; x < 10; x++)
 		{
 			bool inGate = Enumerable.Range(0, lasers.Count / 2).Any(k => x >= lasers[2 * k].transform.position.x && x <= lasers[2 * k + 1].transform.position.x);
+			bool between = Enumerable.Range(0, lasers.Count / 2).Any(k => x > lasers[2 * k].transform.position.x && x < lasers[2 * k + 1].transform.position.x);
 			Assert.Equal(!inGate, At<Obstacle>(entrance, x).Any(o => o.name.StartsWith("fence")));
-			Assert.Equal(inGate, entrance.walkability[x]);
+			Assert.Equal(between, entrance.walkability[x]);
 		}
 
 		bool warned = false;
@@ -165,6 +191,47 @@ public class LevelTests
 		Assert.True(warned);
 		Assert.True(World.Near<Beam>().Count % 2 == 0);
 		Assert.Contains(World.Near<PlayerDamagingCollider>(), p => p.name.StartsWith("laserDamage"));
+		World.Clear();
+	}
+
+	[Fact]
+	public void ALaserZapHurtsAPlayerBetweenItsEmittersOnly()
+	{
+		Scene scene = World.Scene;
+		World.AloneWith(1030);
+		Slice entrance = Camp.CreateEntrance(1000, null);
+		foreach (Enemy e in entrance.enemies) Object.Destroy(e.gameObject);
+		List<CampWallLaser> lasers = entrance.GetComponentsInChildren<CampWallLaser>().OrderBy(l => l.transform.position.x).ToList();
+		foreach (CampWallLaser other in lasers.Skip(2)) Object.Destroy(other.gameObject);
+		int left = (int)lasers[0].transform.position.x, right = (int)lasers[1].transform.position.x;
+		for (int frame = 0; frame < 300 && World.Near<PlayerDamagingCollider>().Count == 0; frame++) HostLoop.StepFrame();
+		for (int x = left - 1; x <= right + 1; x++)
+		{
+			if (x == left || x == right) continue;
+			GameData.playerHealth = 4;
+			scene.player.transform.position = new Vector3(x, 0, 1000);
+			HostLoop.StepFrame();
+			Assert.Equal(x > left && x < right ? 3 : 4, GameData.playerHealth);
+			scene.player.transform.position = new Vector3(x, 0, 997);
+			HostLoop.StepFrame();
+		}
+		World.Clear();
+	}
+
+	[Fact]
+	public void SpecialObstaclesBlockTheirColumnSoNoEnemyStandsThere()
+	{
+		World.AloneWith(1030);
+		for (int n = 0; n < 30; n++)
+		{
+			Slice row = n % 2 == 0 ? Camp.CreateEntrance(1000 + n, null) : Tesla.CreateInterior(1000 + n, null, false);
+			foreach (Transform special in row.GetComponentsInChildren<Transform>().Where(t => row.specialPrefabs.Any(p => t.name == p.name + "(Clone)")))
+			{
+				int x = (int)Mathf.Round(special.position.x);
+				Assert.False(row.walkability[x]);
+				Assert.DoesNotContain(row.enemies, e => (int)Mathf.Round(e.transform.position.x) == x);
+			}
+		}
 		World.Clear();
 	}
 
@@ -320,7 +387,7 @@ public class LevelTests
 		emitter.GetComponent<FlameEmitter>().StartEmitting(-3);
 		World.Run(0.1f);
 		BoxCollider flames = World.Near<PlayerDamagingCollider>().Single().GetComponent<BoxCollider>();
-		Assert.Equal(0.5f, flames.transform.position.x);
+		Assert.Equal(0.5f, flames.transform.position.x + flames.center.x);
 		Assert.Equal(3, flames.size.x);
 		Assert.Equal(health - 1, GameData.playerHealth);
 		World.Clear();
