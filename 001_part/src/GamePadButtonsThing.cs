@@ -2,7 +2,7 @@ using UnityEngine;
 using InControl;
 
 /// <summary>
-/// Hides the controls breakdown on the first gamepad input after dismissTime.
+/// Hides the controls breakdown on the first gamepad input after dismissTime, noting that it was seen.
 /// </summary>
 public class GamePadButtonsThing : MonoBehaviour 
 {
@@ -31,6 +31,7 @@ public class GamePadButtonsThing : MonoBehaviour
             if (Time.time > dismissTime)
             {
                 // now at menu - dropping, set inactive
+                PlayerPrefs.SetInt("seenButtonControls", 1);
                 gameObject.SetActive(false);
             }
         }
@@ -39,6 +40,7 @@ public class GamePadButtonsThing : MonoBehaviour
             if (Time.time > dismissTime)
             {
                 // now at menu - dropping, set inactive
+                PlayerPrefs.SetInt("seenButtonControls", 1);
                 gameObject.SetActive(false);
             }
         }
@@ -47,6 +49,7 @@ public class GamePadButtonsThing : MonoBehaviour
             if (Time.time > dismissTime)
             {
                 // now at menu - dropping, set inactive
+                PlayerPrefs.SetInt("seenButtonControls", 1);
                 gameObject.SetActive(false);
             }
         }
@@ -55,6 +58,7 @@ public class GamePadButtonsThing : MonoBehaviour
             if (Time.time > dismissTime)
             {
                 // now at menu - dropping, set inactive
+                PlayerPrefs.SetInt("seenButtonControls", 1);
                 gameObject.SetActive(false);
             }
         }

@@ -8,9 +8,9 @@ using Xunit;
 
 public class SavedProgressTests
 {
-	static string Start(string prefs)
+	static string Start(string prefs, string seconds = "0.5")
 	{
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "scene.dll") + "\" 0.5") { RedirectStandardOutput = true };
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "scene.dll") + "\" " + seconds) { RedirectStandardOutput = true };
 		start.Environment["PLAYERPREFS"] = prefs;
 		using (Process p = Process.Start(start))
 		{
@@ -32,6 +32,19 @@ public class SavedProgressTests
 		Assert.Equal("2", second.Groups[2].Value);
 		Assert.Equal(first.Groups[1].Value, second.Groups[1].Value);
 		Assert.Contains("userID=s:" + first.Groups[1].Value, File.ReadAllText(prefs));
+	}
+
+	// The start presses the gamepad at 2 s, and again at 5 s, past the breakdown's dismiss time.
+	[Fact]
+	public void TheGamepadBreakdownOpensInTheFirstStartOnAFileOnly()
+	{
+		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+		string first = Start(prefs, "5.5");
+		string second = Start(prefs, "3.5");
+
+		Assert.Matches("\\[t=3\\.0\\].* breakdown open", first);
+		Assert.Contains("seenButtonControls=i:1", File.ReadAllText(prefs));
+		Assert.Matches("\\[t=3\\.0\\].* breakdown closed", second);
 	}
 
 	[Fact]

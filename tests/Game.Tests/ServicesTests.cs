@@ -201,13 +201,6 @@ public class ServicesTests
 		InputManager.ActiveDevice.RightStick.Press();
 		HostLoop.StepFrame();
 		Assert.False(breakdown.activeSelf);
-
-		PlayerPrefs.SetInt("seenButtonControls", 1);
-		GamePadButtonsScreen screen = new GameObject("ButtonsScreen").AddComponent<GamePadButtonsScreen>();
-		screen.gamePadButtonsObj = breakdown;
-		World.Run(0.1f);
-		Assert.True(screen == null);
-		Assert.False(breakdown.activeSelf);
 	}
 
 	[Fact]
