@@ -263,6 +263,11 @@ public class Beam : MonoBehaviour
 				SetPoints(bl);
 				bl.SetNextUpdate(Time.time + bl.beamUpdateFrequency);
 			}
+			else if (followPlayer && pt != null && (bl.beamType == BeamType.STRAIGHT || bl.beamChangeRate == 0))
+			{
+				// A shape that is never rebuilt is redrawn each frame where the beam has followed to.
+				SetPoints(bl);
+			}
 		}
 	}
 }

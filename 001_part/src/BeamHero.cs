@@ -62,8 +62,8 @@ public class BeamHero : Hero
 					RaycastHit[] hitList;
 					
 					List<RaycastHit> hitListList = new List<RaycastHit>();
-					// The ray starts at shotOrigin, but end points are measured from ptPosition
-					// along the same direction.
+					// The ray starts at shotOrigin, so a hit's end point lies its distance less
+					// initPosOffset from ptPosition along the same direction.
 					hitList = Physics.RaycastAll (shotOrigin, beamDirection, primaryAttackRange, layerMask);
 					foreach(RaycastHit h in hitList)
 					{
@@ -106,7 +106,7 @@ public class BeamHero : Hero
 							}
 
 							if (primaryAttackPiercing == Piercing.NONE) {
-								endPoint = ptPosition + beamDirection * nearesthit.distance;
+								endPoint = ptPosition + beamDirection * (nearesthit.distance - initPosOffset);
 								killed = true;
 							}
 						} 
@@ -125,14 +125,14 @@ public class BeamHero : Hero
 						
 							if (primaryAttackPiercing == Piercing.NONE)
 							{
-								endPoint = ptPosition + beamDirection*nearesthit.distance;
+								endPoint = ptPosition + beamDirection*(nearesthit.distance - initPosOffset);
 								killed = true;	
 							}
 						}
 						else
 						{
 							Obstacle o = nearesthit.collider.gameObject.GetComponent<Obstacle>();
-							if (o != null)
+							if (o != null && !visitedEnemies.Contains(o.gameObject))
 							{
 								visitedEnemies.Add(o.gameObject);
 								
@@ -142,7 +142,7 @@ public class BeamHero : Hero
 									// The first end point is overwritten at once by the
 									// distance-based point on the next line.
 									endPoint = nearesthit.point;
-									endPoint = ptPosition + beamDirection*nearesthit.distance;
+									endPoint = ptPosition + beamDirection*(nearesthit.distance - initPosOffset);
 									killed = true;	
 								}
 							}

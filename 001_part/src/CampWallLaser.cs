@@ -86,9 +86,9 @@ public class CampWallLaser : Obstacle
 			{
 				GameObject collider = Instantiate(playerDamagingCollider) as GameObject;
 				PlayerDamagingCollider pdc = collider.GetComponent<PlayerDamagingCollider>();
-				// The damage box is centred between the emitters and spans the gap; it lasts 0.4
-				// seconds.
-				pdc.Init((bottomEmitter.position + topEmitter.position)/2, new Vector3(length,1,0.4f), 0.4f);
+				// The damage box is centred between the four emitters of the pair and spans the gap;
+				// it lasts 0.4 seconds.
+				pdc.Init((bottomEmitter.position + topEmitter.position + slave.bottomEmitter.position + slave.topEmitter.position)/4, new Vector3(length,1,0.4f), 0.4f);
 			}
 			
 			if (zapAudio != null) GetComponent<AudioSource>().PlayOneShot(zapAudio);

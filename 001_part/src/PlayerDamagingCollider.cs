@@ -1,18 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// A trigger box that hurts the player who comes inside it, for ttl seconds. It runs size.x along
-/// x from its start point, centred there across y and z.
+/// A trigger box that hurts the player who comes inside it, for ttl seconds.
 /// </summary>
 public class PlayerDamagingCollider : MonoBehaviour
 {
 	public int damage = 1;
 
-	public void Init(Vector3 start, Vector3 size, float ttl)
+	public void Init(Vector3 centre, Vector3 size, float ttl)
 	{
-		transform.position = start;
+		transform.position = centre;
 		BoxCollider box = GetComponent<BoxCollider>();
-		box.center = new Vector3(size.x / 2, 0, 0);
+		box.center = Vector3.zero;
 		box.size = size;
 		Destroy(gameObject, ttl);
 	}

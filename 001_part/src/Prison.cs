@@ -508,7 +508,7 @@ public class Prison : Slice
 					{
 						// An entrance on the outer edge still gets fenced, since only inner gaps
 						// are walkable.
-						if (i == 0 || i == slice.Length - 1)
+						if (i != 0 && i != slice.Length - 1)
 						{
 							continue;
 						}

@@ -50,7 +50,7 @@ public class TeslaCoil : MonoBehaviour
 		if(this != null)
 		{
 			// The target is rounded to a whole tile within range of the emitter; tiles within one
-			// unit of the coil are skipped, and the loop just tries again.
+			// unit of the coil are skipped, and the loop tries again the next frame.
 			Vector3 space = new Vector3(Mathf.Round(this.emitter.position.x + Random.Range(-this.range, this.range)), transform.position.y, Mathf.Round(this.emitter.position.z + Random.Range(-this.range, this.range)));
 			
 			// only arc if people not standing under spark
@@ -88,6 +88,10 @@ public class TeslaCoil : MonoBehaviour
 						GroundShockEffect.Create(space, shockTime);
 					}
 				}
+			}
+			else
+			{
+				yield return null;
 			}
 			
 			StartCoroutine(ArcLoop(false));

@@ -297,6 +297,7 @@ public class Town : Slice
         town.transform.position += Vector3.forward * index;
 
         town.Color();
+        town.SetTraversability(previousTraversability);
         
         // Random side
         bool side = stationSide;
@@ -370,6 +371,7 @@ public class Town : Slice
         // Block out tiles
         town.walkability[carShopIndex] = false;
         town.walkability[carShopIndex + 1] = false;
+        town.ComputeTraversability();
         
         return town;
     }

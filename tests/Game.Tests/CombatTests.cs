@@ -126,6 +126,8 @@ public class CombatTests
 		Assert.True(first == null && third != null);
 		Assert.Equal(kills + 1, World.Kills());
 		Assert.Equal(2, World.Near<Beam>().Count);
+		// Both beams end where the ray met the first enemy's box, not past it.
+		Assert.All(World.Near<Beam>(), b => Assert.InRange(b.beamLines[0].lineRenderer.positions.Last().z, 999.55f, 999.65f));
 		World.Run(0.3f);
 		Assert.Empty(World.Near<Beam>());
 
@@ -282,7 +284,7 @@ public class CombatTests
 		World.Run(0.1f);
 		Assert.True(line.startColor.a < 1);
 		Assert.True(beam.beamLines[1].lineRenderer == null);
-		if (type != Beam.BeamType.STRAIGHT) Assert.InRange(line.positions[line.positions.Length - 1].z, 1011.9f, 1012.1f);
+		Assert.InRange(line.positions[line.positions.Length - 1].z, 1011.9f, 1012.1f);
 		World.Run(0.25f);
 		Assert.True(beam == null);
 		Object.Destroy(follow.gameObject);

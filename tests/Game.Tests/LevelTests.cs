@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -89,6 +90,9 @@ public class LevelTests
 			for (int x = 0; x < 10; x++)
 				Assert.Equal(!row.walkability[x], At<Obstacle>(row, x).Count > 0);
 		}
+		bool[] seven = new bool[10];
+		seven[7] = true;
+		Assert.InRange(Array.IndexOf(Town.CreateGasStation(1030, seven).traversability, true), 6, 8);
 		World.Clear();
 	}
 
@@ -140,6 +144,19 @@ public class LevelTests
 		Assert.Equal(Prison.Room.Component.Horizontal, room.RoomComponent(3, 13));
 		Assert.Equal(Prison.Room.Component.Vertical_Left, room.RoomComponent(2, 11));
 		Assert.Equal(Prison.Room.Component.None, room.RoomComponent(4, 11));
+
+		// A room's side entrance on the outer edge is fenced like the rest of that wall.
+		Scene scene = World.Scene;
+		for (int seed = 0; seed < 20; seed++)
+		{
+			UnityEngine.Random.InitState(seed);
+			Prison.SetLength(4);
+			((List<Prison.Room>)typeof(Prison).GetField("rooms", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Add(new Prison.Room { xSpan = new Prison.Span { start = 0, end = 4 }, zSpan = new Prison.Span { start = 1001, end = 1005 } });
+			Prison row = Prison.CreateInterior(1003);
+			Assert.False(row.walkability[0]);
+			World.Discard(row);
+		}
+		HostLoop.StepFrame();
 		Assert.True(room.Touches(7, 14) && !room.Contains(7, 14));
 	}
 
@@ -335,6 +352,12 @@ public class LevelTests
 	public void TheTeslaCoilArcsAndItsShockEndsAtItsTime()
 	{
 		Slice row = World.AloneWith();
+		// A coil whose every pick falls under it tries again each frame and never arcs.
+		TeslaCoil under = TeslaCoil.Create(0.4f, 0.2f, 0.4f, 1);
+		under.transform.position = new Vector3(5, 0, 1000);
+		World.Run(0.5f);
+		Assert.Empty(World.Near<GlowEffect>());
+		Object.Destroy(under.gameObject);
 		TeslaCoil coil = TeslaCoil.Create(4, 0.2f, 0.4f, 3);
 		coil.transform.position = new Vector3(5, 0, 1000);
 		for (int frame = 0; frame < 300 && World.Near<LightningEffect>().Count == 0; frame++) HostLoop.StepFrame();
