@@ -198,6 +198,8 @@ public static class HostLoop
 			g.destroyed = true;
 			g.transform.parent = null;
 		}
+		else if (!(obj is Component))
+			obj.destroyed = true; // a texture, material or clip
 		else if (!(obj is Transform) && !((Component)obj).gameObject.isAsset)
 		{
 			Remove((Component)obj);

@@ -22,9 +22,9 @@ public class GamePadButtonsScreen : MonoBehaviour
         // check if the key exists, if it doesn't, destroy our gameObjectand script, for good
         if (PlayerPrefs.HasKey("seenButtonControls"))        // this key is set when we leave the breakdown scrren
         {
-			// Destroy takes effect at the end of the frame, so the input checks below still run
-			// during this frame.
+			// Destroy takes effect at the end of the frame, so return before the input checks below.
 			Destroy(gameObject);	// gotta explicitly remove this. might wanna use a prefs instead to track  
+			return;
         }
 
 		// kill this gameobject, turn on the buttons

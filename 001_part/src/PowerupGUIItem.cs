@@ -33,6 +33,7 @@ public class PowerupGUIItem : MonoBehaviour
 		}
 
 		gameObject.SetActive(true);
+		maxValue = 0;
 		SetRank(rank);
 		transform.localPosition = target + Vector3.left * hiddenX;
 	}
@@ -52,7 +53,7 @@ public class PowerupGUIItem : MonoBehaviour
 
 	public void SetValue (float value)
 	{
-		// The largest value seen becomes the full meter, so the first value shown fills it
+		// The largest value since Show becomes the full meter, so the first value shown fills it
 		// completely.
 		if (value >= maxValue)
 		{

@@ -29,15 +29,16 @@ public class PromoButton : MonoBehaviour {
 
 	IEnumerator FetchInfo(){
 
-		string destUrl = destinationQueryUrl_and;
+		string destUrl = Application.platform == RuntimePlatform.IPhonePlayer ? destinationQueryUrl_ios : destinationQueryUrl_and;
 
 		WWW wwwTexture = new WWW(textureQueryUrl);
 		yield return wwwTexture;
 
 		if(wwwTexture.error == null || wwwTexture.error == string.Empty)
 		{
-			if(wwwTexture.texture != null){
-				objectToTexture.GetComponent<Renderer>().material.mainTexture = wwwTexture.texture;
+			Texture2D texture = wwwTexture.texture;
+			if(texture != null){
+				objectToTexture.GetComponent<Renderer>().material.mainTexture = texture;
 				WWW wwwDestination = new WWW(destUrl);
 				yield return wwwDestination;
 				if(wwwDestination.error == null || wwwDestination.error == string.Empty)

@@ -178,6 +178,7 @@ public class RecordingManager : MonoBehaviour {
 				 Environment.NewLine
 				+ "#CrossyHeroes" + Environment.NewLine +
 			url, string.Empty);
+		Destroy(screenShot);
 	}
 
 }

@@ -83,7 +83,7 @@ public class Turret : MonoBehaviour {
 		}
 		
 		// Adjust fire period so that full-cycle comes out to fire period
-		firePeriod = Mathf.Max(0, firePeriod - Mathf.Max(straightAnimationLength, diagonalAnimationLength) - waitBeforeFire - waitAfterFire);
+		firePeriod = Mathf.Max(0, firePeriod - 2 * Mathf.Max(straightAnimationLength, diagonalAnimationLength) - waitBeforeFire - waitAfterFire);
 		
 		// A random first delay keeps turrets from firing in sync, and the first direction is a
 		// coin flip.
