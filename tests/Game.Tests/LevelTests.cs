@@ -144,6 +144,7 @@ public class LevelTests
 		Assert.Equal(Prison.Room.Component.Horizontal, room.RoomComponent(3, 13));
 		Assert.Equal(Prison.Room.Component.Vertical_Left, room.RoomComponent(2, 11));
 		Assert.Equal(Prison.Room.Component.None, room.RoomComponent(4, 11));
+		Assert.True(room.Touches(7, 14) && !room.Contains(7, 14));
 
 		// A room's side entrance on the outer edge is fenced like the rest of that wall.
 		Scene scene = World.Scene;
@@ -157,7 +158,6 @@ public class LevelTests
 			World.Discard(row);
 		}
 		HostLoop.StepFrame();
-		Assert.True(room.Touches(7, 14) && !room.Contains(7, 14));
 	}
 
 	[Fact]
