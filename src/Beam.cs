@@ -195,7 +195,7 @@ public class Beam : MonoBehaviour
 		{
 			// u runs from 0 at the start to 1 at the end; numPoints is at least 2, so the divisor
 			// is never zero.
-			float u = (float)i / (float)(numPoints-1);
+			float u = (float)i / (numPoints-1);
 			Vector3 p = Vector3.Lerp(startPos+bl.GetOffset(), endPos+bl.GetOffset(), u);
 			if (bl.beamType != BeamType.STRAIGHT)
 			{

@@ -68,7 +68,7 @@ public class CampWallLaser : Obstacle
 			
 			// both beams
 			
-			GameObject beam = Instantiate(beamEffect) as GameObject;
+			GameObject beam = Instantiate(beamEffect);
 			Beam be = beam.GetComponent<Beam>();
 			
 			float length = (topEmitter.position - slave.topEmitter.position).magnitude;
@@ -77,14 +77,14 @@ public class CampWallLaser : Obstacle
 			be.MulNumPoints(length);
 			be.Init(topEmitter.position, slave.topEmitter.position);
 			
-			beam = Instantiate(beamEffect) as GameObject;
+			beam = Instantiate(beamEffect);
 			be = beam.GetComponent<Beam>();
 			be.MulNumPoints(length);
 			be.Init(bottomEmitter.position, slave.bottomEmitter.position);
 			
 			if (playerDamagingCollider != null)
 			{
-				GameObject collider = Instantiate(playerDamagingCollider) as GameObject;
+				GameObject collider = Instantiate(playerDamagingCollider);
 				PlayerDamagingCollider pdc = collider.GetComponent<PlayerDamagingCollider>();
 				// The damage box is centred between the four emitters of the pair and spans the gap;
 				// it lasts 0.4 seconds.

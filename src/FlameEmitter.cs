@@ -28,7 +28,7 @@ public class FlameEmitter : MonoBehaviour
 		{
 			particles.Play();
 		}
-		GameObject flames = Instantiate(flamePrefab) as GameObject;
+		GameObject flames = Instantiate(flamePrefab);
 		flames.GetComponent<PlayerDamagingCollider>().Init(transform.position + new Vector3(length * 0.5f, 0.5f, 0), new Vector3(Mathf.Abs(length), 1, 0.8f), burnTime);
 	}
 }

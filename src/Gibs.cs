@@ -53,7 +53,7 @@ public class Gibs : MonoBehaviour
 
 	public void Sleep()
 	{
-		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>() as Rigidbody[];
+		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody body in bodies)
 		{
 			body.isKinematic = true;
@@ -61,7 +61,7 @@ public class Gibs : MonoBehaviour
 			body.Sleep();
 		}
 
-		Collider[] myColliders = gameObject.GetComponentsInChildren<Collider>() as Collider[];
+		Collider[] myColliders = gameObject.GetComponentsInChildren<Collider>();
 		foreach (Collider collider in myColliders)
 		{
 			collider.enabled = false;
@@ -72,7 +72,7 @@ public class Gibs : MonoBehaviour
 	public void WakeUp()
 	{
 		// wake the rigidbodies and turn their collisions back on
-		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>() as Rigidbody[];
+		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody body in bodies)
 		{
 			body.WakeUp();
@@ -80,7 +80,7 @@ public class Gibs : MonoBehaviour
 			body.isKinematic = false;
 		}
 
-		Collider[] myColliders = gameObject.GetComponentsInChildren<Collider>() as Collider[];
+		Collider[] myColliders = gameObject.GetComponentsInChildren<Collider>();
 		foreach (Collider collider in myColliders)
 		{
 			collider.enabled = true;
@@ -101,7 +101,7 @@ public class Gibs : MonoBehaviour
 
 		float maxAdditionalRandomForceInY = force.magnitude;
 
-		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>() as Rigidbody[];
+		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody body in bodies)
 		{
 			body.AddForce(force + Vector3.up * Random.Range(0, maxAdditionalRandomForceInY));
@@ -115,7 +115,7 @@ public class Gibs : MonoBehaviour
 			return;
 		}
 
-		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>() as Rigidbody[];
+		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody body in bodies)
 		{
 			body.AddTorque(torque);
@@ -129,7 +129,7 @@ public class Gibs : MonoBehaviour
 			return;
 		}
 
-		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>() as Rigidbody[];
+		Rigidbody[] bodies = gameObject.GetComponentsInChildren<Rigidbody>();
 		foreach(Rigidbody body in bodies)
 		{
 			body.useGravity = false;

@@ -106,7 +106,7 @@ public class Gunner : Enemy {
     // Send out a projectile
     Vector3 fireDirection = transform.forward;
     if (muzzleTransform != null && bulletProjectile != null) {
-      GameObject projectileObj = GameObject.Instantiate(bulletProjectile) as GameObject;
+      GameObject projectileObj = GameObject.Instantiate(bulletProjectile);
       EnemyProjectile p = projectileObj.GetComponent<EnemyProjectile>();
       p.Init(muzzleTransform.position, fireDirection);
       if (shootAudio != null) {

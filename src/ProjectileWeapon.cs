@@ -12,7 +12,7 @@ public class ProjectileWeapon : Weapon {
 		if(ammo > 0){
 			SoundsManager.PlaySound(shootSoundType, 1f);
 			for(int i = 0; i < concurrentShots; i++){
-				Vector3 shotDir = Quaternion.AngleAxis((((float)(i + 0.5f) / (float)concurrentShots) * spreadAngle) - (spreadAngle * 0.5f), Vector3.up) * direction; 
+				Vector3 shotDir = Quaternion.AngleAxis((((i + 0.5f) / concurrentShots) * spreadAngle) - (spreadAngle * 0.5f), Vector3.up) * direction; 
 				GameObject projectile = (Instantiate(projectileObject, visualOrigin, Quaternion.LookRotation(shotDir)) as GameObject);
 				projectile.GetComponent<Projectile>().Init(visualOrigin, shotDir, damage, forceMultiplier, 0);
 			}

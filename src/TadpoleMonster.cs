@@ -89,7 +89,7 @@ public class TadpoleMonster : MonoBehaviour
 			int randindex = this.slice.GetRandomDeathIndex();
 			if(randindex != -1)
 			{
-				this.transform.position = new Vector3((float)randindex, this.transform.position.y, this.transform.position.z);
+				this.transform.position = new Vector3(randindex, this.transform.position.y, this.transform.position.z);
 
 				// face player
 				this.transform.forward = new Vector3(this.transform.position.x-player.transform.position.x, 0, this.transform.position.z-player.transform.position.z).normalized;
@@ -107,7 +107,7 @@ public class TadpoleMonster : MonoBehaviour
 
 		if(this.mouthTransform != null && this.spitProjectile != null)
         {
-			GameObject spitProjectileObject = (GameObject)Instantiate(spitProjectile);
+			GameObject spitProjectileObject = Instantiate(spitProjectile);
 			EnemyProjectile proj = spitProjectileObject.GetComponent<EnemyProjectile>();
 
 			proj.Init(this.mouthTransform.position, attackDir);

@@ -63,19 +63,19 @@ public class Tesla : Slice
 
 		// Doors sit as pairs at lanes 2 and 3 and at Length-4 and Length-3, e.g. lanes 2, 3, 6 and
 		// 7 for a width of 10; this needs at least two door prefabs.
-		GameObject door = (GameObject)Instantiate(tesla.doors[0]);
+		GameObject door = Instantiate(tesla.doors[0]);
 		door.transform.position += new Vector3(2, tesla.SurfaceHeight(),index);
 		door.transform.parent = tesla.transform;
 
-		GameObject door2 = (GameObject)Instantiate(tesla.doors[1]);
+		GameObject door2 = Instantiate(tesla.doors[1]);
 		door2.transform.position += new Vector3(3, tesla.SurfaceHeight(),index);
 		door2.transform.parent = tesla.transform;
 
-		GameObject door3 = (GameObject)Instantiate(tesla.doors[0]);
+		GameObject door3 = Instantiate(tesla.doors[0]);
 		door3.transform.position += new Vector3(tesla.walkability.Length-4, tesla.SurfaceHeight(),index);
 		door3.transform.parent = tesla.transform;
 
-		GameObject door4 = (GameObject)Instantiate(tesla.doors[1]);
+		GameObject door4 = Instantiate(tesla.doors[1]);
 		door4.transform.position += new Vector3(tesla.walkability.Length-3, tesla.SurfaceHeight(),index);
 		door4.transform.parent = tesla.transform;
         
@@ -87,7 +87,7 @@ public class Tesla : Slice
 		hasLeftDouble = false;
 		hasRightDouble = false;
 
-		GameObject roof = (GameObject)Instantiate(tesla.roofPieces[0]);
+		GameObject roof = Instantiate(tesla.roofPieces[0]);
 		roof.transform.position += new Vector3(0, tesla.SurfaceHeight(),index);
 		roof.transform.parent = tesla.transform;
 
@@ -108,26 +108,26 @@ public class Tesla : Slice
 
 		// The exit uses door prefabs 2 and 3 and roof piece 2, so doors and roofPieces must hold
 		// at least four and three entries.
-		GameObject door = (GameObject)Instantiate(tesla.doors[2]);
+		GameObject door = Instantiate(tesla.doors[2]);
 		door.transform.position += new Vector3(2, tesla.SurfaceHeight(),index);
 		door.transform.parent = tesla.transform;
 
-		GameObject door2 = (GameObject)Instantiate(tesla.doors[3]);
+		GameObject door2 = Instantiate(tesla.doors[3]);
 		door2.transform.position += new Vector3(3, tesla.SurfaceHeight(),index);
 		door2.transform.parent = tesla.transform;
 
-		GameObject door3 = (GameObject)Instantiate(tesla.doors[2]);
+		GameObject door3 = Instantiate(tesla.doors[2]);
 		door3.transform.position += new Vector3(tesla.walkability.Length-4, tesla.SurfaceHeight(),index);
 		door3.transform.parent = tesla.transform;
 
-		GameObject door4 = (GameObject)Instantiate(tesla.doors[3]);
+		GameObject door4 = Instantiate(tesla.doors[3]);
 		door4.transform.position += new Vector3(tesla.walkability.Length-3, tesla.SurfaceHeight(),index);
 		door4.transform.parent = tesla.transform;
         
         tesla.makeExterior();
 		tesla.Populate(minZombies, maxZombies, false);
 
-		GameObject roof = (GameObject)Instantiate(tesla.roofPieces[2]);
+		GameObject roof = Instantiate(tesla.roofPieces[2]);
 		roof.transform.position += new Vector3(0, tesla.SurfaceHeight(),index);
 		roof.transform.parent = tesla.transform;
 
@@ -204,7 +204,7 @@ public class Tesla : Slice
 
 		tesla.Populate(minZombies, maxZombies, false);
 
-		GameObject roof = (GameObject)Instantiate(tesla.roofPieces[1]);
+		GameObject roof = Instantiate(tesla.roofPieces[1]);
 		roof.transform.position += new Vector3(0, tesla.SurfaceHeight(),index);
 		roof.transform.parent = tesla.transform;
 
@@ -261,7 +261,7 @@ public class Tesla : Slice
 		
 		tesla.Populate(minZombies, maxZombies, false);
 
-		GameObject roof = (GameObject)Instantiate(tesla.roofPieces[1]);
+		GameObject roof = Instantiate(tesla.roofPieces[1]);
 		roof.transform.position += new Vector3(0, tesla.SurfaceHeight(),index);
 		roof.transform.parent = tesla.transform;
 

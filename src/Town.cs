@@ -121,7 +121,7 @@ public class Town : Slice
     /// </summary>
     public static Town CreateCarsAndBarrels(int index, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(13);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(13);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -179,7 +179,7 @@ public class Town : Slice
         if (Mathf.Abs(index - lastHydrantIndex) < minHydrantSpacing)
             return CreateCarsAndBarrels(index, previousTraversability);
             
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(14);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(14);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -201,7 +201,7 @@ public class Town : Slice
     
     public static Slice CreateStreetLights(int index, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(15);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(15);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -229,7 +229,7 @@ public class Town : Slice
     public static Town CreateEntrance(int index, bool[] previousTraversability)
     {
         
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(6);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(6);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -260,7 +260,7 @@ public class Town : Slice
     /// </summary>
     public static Town CreateBlank(int index, bool station, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(9);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(9);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -291,7 +291,7 @@ public class Town : Slice
     
     public static Town CreateGasStation(int index, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(8);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(8);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -378,7 +378,7 @@ public class Town : Slice
     
     public static Town CreateRollingBarrels(int index, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(8);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(8);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;
@@ -420,7 +420,7 @@ public class Town : Slice
     
     public static Town CreateBarrelBuildings(int index, bool[] previousTraversability)
     {
-        GameObject obj = (GameObject)PrefabFactory.Instance.CreateSlice(8);
+        GameObject obj = PrefabFactory.Instance.CreateSlice(8);
         Town town = obj.GetComponent<Town>();
         town.index = index;
         town.transform.position += Vector3.forward * index;

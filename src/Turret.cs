@@ -185,7 +185,7 @@ public class Turret : MonoBehaviour {
 		foreach(Transform emitter in emitters)
 		{
 			GameObject pGO = Instantiate(projectile);
-			EnemyProjectile p = (EnemyProjectile)pGO.GetComponent<EnemyProjectile>();
+			EnemyProjectile p = pGO.GetComponent<EnemyProjectile>();
 			p.Init(emitter.transform.position, emitter.transform.forward);
 		}
 

@@ -21,7 +21,7 @@ public class TurretTop : MonoBehaviour {
 	
 		if (other.gameObject.GetComponent<Projectile>() != null)
 		{
-			bool wasKill = turret.Damage(((Projectile)other.gameObject.GetComponent<Projectile>()).Damage());
+			bool wasKill = turret.Damage(other.gameObject.GetComponent<Projectile>().Damage());
 			
 			if (wasKill)
 				GameServiceManager.Instance.RecordKill();
