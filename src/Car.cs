@@ -62,7 +62,7 @@ public class Car : Obstacle
 				Gibs gs = g.GetComponent<Gibs>();
 				// Tire debris is pushed along the direction of travel, with the same force that
 				// Force returns.
-				gs.AddForce(Vector3.right * speed * 50);
+				gs.AddForce(Force());
 			}
 		}
 		

@@ -63,7 +63,7 @@ public class GameData : MonoBehaviour
 									1050,1100,1150,1200,1250,1300,1350,1400,1450,1500,1550,1600,1650,1700,1750,1800,1850,1900,1950,
 									2000,2050,2100,2150,2200,2250,2300,2350,2400,2450,2500,2550,2600,2650,2700,2750,2800,2850,2900};
 		// each char will unlock at a specific level
-		characterUnlockLevels = new int[15]; // how many character types there are
+		characterUnlockLevels = new int[(int)CharacterType.COUNT];
 		// because hawk i calculated a different way is always unlocked basically
 		characterUnlockLevels[(int)CharacterType.HAWK] = 0;
 		characterUnlockLevels[(int)CharacterType.BLUR] = 1;
@@ -91,7 +91,7 @@ public class GameData : MonoBehaviour
 		if (!beenStarted)
 		{
 			beenStarted = true;
-			characters[0] = 1; // the first char (hawk) is always unlocked
+			characters[(int)CharacterType.HAWK] = 1; // the first char (hawk) is always unlocked
 			LoadGameData();
 			numSessions++;
 		}
@@ -713,7 +713,7 @@ public class GameData : MonoBehaviour
 	/// The array size must exceed the largest UpgradeItemType index used, or the index throws.
 	/// </summary>
 	private static int[] itemLevel = new int[10]; // if you add upgradable items, increase the size of this array
-	private static int[] characters = new int[15]; // if you add chars up the num
+	private static int[] characters = new int[(int)CharacterType.COUNT];
 	public static int curCharacter = 0;
 	public static int firstCrateDone = 0;
 	private static int tutorialDone = 0;

@@ -37,7 +37,7 @@ public class Road : Slice
 		const float easiestSpeedMin = 2f;
 		const float hardestSpeedMin = easiestSpeedMin * 1.5f;
 
-		float speedMin = 2f + (index / 150f);
+		float speedMin = easiestSpeedMin + (index / 150f);
 		float speedMax = speedMin + UnityEngine.Mathf.Max(0f, 8f * (1f - (index / 300f)));
 
 		float speedNow = UnityEngine.Random.Range(easiestSpeedMin, hardestSpeedMin);
@@ -95,8 +95,8 @@ public class Road : Slice
 		GameObject obj = PrefabFactory.Instance.CreateBurningCar_Random();
 
 		Transform tran = obj.transform;
-		tran.position = tran.position + new Vector3(indexInRow + ((int)direction == 0 ? 1:0), SurfaceHeight(),index);
-		obj.transform.Rotate(0, (int)direction == 0 ? 180: 0, 0);
+		tran.position = tran.position + new Vector3(indexInRow + (direction == RoadDirection.Left ? 1:0), SurfaceHeight(),index);
+		obj.transform.Rotate(0, direction == RoadDirection.Left ? 180: 0, 0);
 		obj.transform.parent = transform;
 		
 		walkability[indexInRow] = false;

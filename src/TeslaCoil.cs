@@ -70,7 +70,7 @@ public class TeslaCoil : MonoBehaviour
 						{
 							// The first spark waits until just before the glow ends, and the
 							// remaining sparks split 0.1 seconds between them.
-							yield return new WaitForSeconds(glowTime-0.1f);
+							yield return new WaitForSeconds(glowTime-sparkEffectTime);
 						}
 						else
 						{

@@ -147,7 +147,7 @@ public class Town : Slice
         // Must run after makeFencing and makeExterior, because it decrements the counters those
         // calls read.
         town.makeBuildings();
-        town.Populate(1, 2);
+        town.Populate(minZombies, maxZombies);
         // Recomputed last so traversability reflects every obstacle and building placed above.
         town.ComputeTraversability();
         
@@ -192,7 +192,7 @@ public class Town : Slice
         town.makeFencing(FencingType.Interior, true, null, leftBuildingRemains <= 0, rightBuildingRemains <= 0);
         town.makeExterior(true, leftBuildingRemains <= 0, rightBuildingRemains <= 0);
         town.makeBuildings();
-        town.Populate(1, 2);
+        town.Populate(minZombies, maxZombies);
         lastHydrantIndex = index;
         town.ComputeTraversability();
         
@@ -220,7 +220,7 @@ public class Town : Slice
         town.makeFencing(FencingType.Interior, true, null, leftBuildingRemains <= 0, rightBuildingRemains <= 0);
         town.makeExterior(true, leftBuildingRemains <= 0, rightBuildingRemains <= 0);
         town.makeBuildings();
-        town.Populate(1, 2);
+        town.Populate(minZombies, maxZombies);
         town.ComputeTraversability();
         
         return town;
@@ -240,7 +240,7 @@ public class Town : Slice
             town.makeInterior(1, false, false);
         town.makeFencing(FencingType.Interior, true, null, true, true);
         town.makeExterior(true, true, true);
-        town.Populate(1, 2);
+        town.Populate(minZombies, maxZombies);
         town.ComputeTraversability();
         
         // Resets the building state after the entrance so a new town never inherits a run from an
@@ -275,7 +275,7 @@ public class Town : Slice
                 town.walkability[0] = false;
         }
 
-        town.Populate(1, 2);
+        town.Populate(minZombies, maxZombies);
         town.SetFullyTraversable();
         
         return town;
