@@ -139,9 +139,6 @@ public class BeamHero : Hero
 								o.Hit(primaryAttackDamage);
 								if(!o.CanPierce(primaryAttackPiercing))
 								{
-									// The first end point is overwritten at once by the
-									// distance-based point on the next line.
-									endPoint = nearesthit.point;
 									endPoint = ptPosition + beamDirection*(nearesthit.distance - initPosOffset);
 									killed = true;	
 								}

@@ -169,9 +169,7 @@ public class RecordingManager : MonoBehaviour {
 		screenShot.Apply();
 		RenderTexture.active = null; // Added to avoid errors  
 		
-		string url = string.Empty;
-
-		url = "https://play.google.com/store/apps/details?id=com.garsarel.crossyheroes";
+		string url = "https://play.google.com/store/apps/details?id=com.garsarel.crossyheroes";
 
 		MobileNativeShare.ShareTexture2D(screenShot, "Crossy Heroes", "I scored " +
 			GameData.GetTopScore() + " in Crossy Heroes! Can you beat me?" +

@@ -108,8 +108,6 @@ public class Road : Slice
 		timeSinceLastCar = 0;
 		timeUntilNextCar = UnityEngine.Random.Range(minPeriod, maxPeriod);
 
-		Component[] renders = GetComponentsInChildren<Renderer>();
-
 		if(lastRoadIndex != (index - 1))
 		{
 			mainRoad.GetComponent<Renderer>().material = blankMat;

@@ -299,16 +299,13 @@ public class Town : Slice
         town.Color();
         town.SetTraversability(previousTraversability);
         
-        // Random side
-        bool side = stationSide;
-        
         // Random size
         int size = Random.Range(1, 3);
         
         // With size 1 or 2, the station covers tiles 0 to size-1 on the left or 10-size to 9 on
         // the right, for example size 2 on the right blocks 8 and 9. The pillars take the opposite
         // edge tile.
-        if (!side)
+        if (!stationSide)
         {
             GameObject station = PrefabFactory.Instance.CreateGasStation(0);
             station.transform.position += new Vector3(size, town.SurfaceHeight(), index);

@@ -87,7 +87,7 @@ public class Turret : MonoBehaviour {
 		
 		// A random first delay keeps turrets from firing in sync, and the first direction is a
 		// coin flip.
-		FireLoop(Random.Range(0.0f, firePeriod), (Random.Range(0, 2) == 0) ? true : false);
+		FireLoop(Random.Range(0.0f, firePeriod), Random.Range(0, 2) == 0);
 	}
 	
 	void FireLoop(float waitTime, bool diagonal)
