@@ -61,33 +61,33 @@ public class BeamHero : Hero
 					Vector3 endPoint = ptPosition + beamDirection * primaryAttackRange;
 					RaycastHit[] hitList;
 					
-					List<RaycastHit> hitListList = new List<RaycastHit>();
+					List<RaycastHit> remainingHits = new List<RaycastHit>();
 					// The ray starts at shotOrigin, so a hit's end point lies its distance less
 					// initPosOffset from ptPosition along the same direction.
 					hitList = Physics.RaycastAll (shotOrigin, beamDirection, primaryAttackRange, layerMask);
 					foreach(RaycastHit h in hitList)
 					{
-						hitListList.Add(h);
+						remainingHits.Add(h);
 					}
 					
-					bool killed = false;
-					while (hitListList.Count > 0 && !killed) 
+					bool stopped = false;
+					while (remainingHits.Count > 0 && !stopped) 
 					{
 						// Linear scan for the smallest distance, because RaycastAll returns hits
 						// in no set order.
-						RaycastHit nearesthit = hitListList[0];
+						RaycastHit nearestHit = remainingHits[0];
 						
-						foreach(RaycastHit h in hitListList)
+						foreach(RaycastHit h in remainingHits)
 						{
-							if (h.distance < nearesthit.distance)
+							if (h.distance < nearestHit.distance)
 							{
-								nearesthit = h;
+								nearestHit = h;
 							}
 						}
 						
-						Enemy enemy = nearesthit.collider.gameObject.GetComponent<Enemy>();
-						Turret turret = nearesthit.collider.gameObject.GetComponentInParent<Turret>();
-						if (turret == null) turret = nearesthit.collider.GetComponent<Turret>();
+						Enemy enemy = nearestHit.collider.gameObject.GetComponent<Enemy>();
+						Turret turret = nearestHit.collider.gameObject.GetComponentInParent<Turret>();
+						if (turret == null) turret = nearestHit.collider.GetComponent<Turret>();
 				
 
 						// An enemy with several colliders is damaged only once per shot.
@@ -95,7 +95,7 @@ public class BeamHero : Hero
 								
 							visitedEnemies.Add (enemy.gameObject);
 					
-							bool killedThis = enemy.Damage (primaryAttackDamage, nearesthit.point, beamDirection * 100 * primaryAttackForceMultiplier, primaryAttackDestructionEffect, true);
+							bool killedThis = enemy.Damage (primaryAttackDamage, nearestHit.point, beamDirection * 100 * primaryAttackForceMultiplier, primaryAttackDestructionEffect, true);
 					
 							if (killedThis && !hitEnemies.Contains (enemy.gameObject)) {
 								hitEnemies.Add (enemy.gameObject);
@@ -106,8 +106,8 @@ public class BeamHero : Hero
 							}
 
 							if (primaryAttackPiercing == Piercing.NONE) {
-								endPoint = ptPosition + beamDirection * (nearesthit.distance - initPosOffset);
-								killed = true;
+								endPoint = ptPosition + beamDirection * (nearestHit.distance - initPosOffset);
+								stopped = true;
 							}
 						} 
 						else if (turret != null && !visitedEnemies.Contains(turret.gameObject))
@@ -125,13 +125,13 @@ public class BeamHero : Hero
 						
 							if (primaryAttackPiercing == Piercing.NONE)
 							{
-								endPoint = ptPosition + beamDirection*(nearesthit.distance - initPosOffset);
-								killed = true;	
+								endPoint = ptPosition + beamDirection*(nearestHit.distance - initPosOffset);
+								stopped = true;	
 							}
 						}
 						else
 						{
-							Obstacle o = nearesthit.collider.gameObject.GetComponent<Obstacle>();
+							Obstacle o = nearestHit.collider.gameObject.GetComponent<Obstacle>();
 							if (o != null && !visitedEnemies.Contains(o.gameObject))
 							{
 								visitedEnemies.Add(o.gameObject);
@@ -139,14 +139,14 @@ public class BeamHero : Hero
 								o.Hit(primaryAttackDamage);
 								if(!o.CanPierce(primaryAttackPiercing))
 								{
-									endPoint = ptPosition + beamDirection*(nearesthit.distance - initPosOffset);
-									killed = true;	
+									endPoint = ptPosition + beamDirection*(nearestHit.distance - initPosOffset);
+									stopped = true;	
 								}
 							}
 						}
 							// This hit is removed even when nothing was matched, so the loop
 							// always ends.
-							hitListList.Remove(nearesthit);
+							remainingHits.Remove(nearestHit);
 					}
 					
 					if (primaryAttackImpactEffect != null && visitedEnemies.Count > 0)

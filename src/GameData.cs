@@ -332,7 +332,7 @@ public class GameData : MonoBehaviour
 	
 	public static void AddXP(int num)
 	{
-		xpLevel += num;
+		xp += num;
 	}
 	
 	// overall player level, used to set the player rank (Petty Criminal, etc), 
@@ -343,7 +343,7 @@ public class GameData : MonoBehaviour
 		for (int i = 0; i < levelUpValues.Length; i++)
 		{
 			xpCheck += levelUpValues[i];
-			if (xpCheck > xpLevel)
+			if (xpCheck > xp)
 			{
 				return i;
 			}
@@ -358,7 +358,7 @@ public class GameData : MonoBehaviour
 		for (int i = 0; i < levelUpValues.Length; i++)
 		{
 			xpCheck += levelUpValues[i];
-			if (xpCheck > xpLevel)
+			if (xpCheck > xp)
 			{
 				return levelUpValues[i];
 			}
@@ -374,9 +374,9 @@ public class GameData : MonoBehaviour
 		for (int i = 0; i < levelUpValues.Length; i++)
 		{
 			xpCheck += levelUpValues[i];
-			if (xpCheck > xpLevel)
+			if (xpCheck > xp)
 			{
-				return xpCheck - xpLevel;
+				return xpCheck - xp;
 			}
 		}
 		Debug.Log("WIZARD: GetXPRemaining Error");
@@ -533,7 +533,7 @@ public class GameData : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("xpLevel"))
 		{
-			xpLevel = PlayerPrefs.GetInt("xpLevel");
+			xp = PlayerPrefs.GetInt("xpLevel");
 		}
 		if (PlayerPrefs.HasKey("newCharacterAvailable"))
 		{
@@ -592,7 +592,7 @@ public class GameData : MonoBehaviour
 		PlayerPrefs.SetInt("greatgalKills", greatgalKills);
 		PlayerPrefs.SetInt("rootKills", rootKills);
 		PlayerPrefs.SetString("userID", userID);
-		PlayerPrefs.SetInt("xpLevel", xpLevel);
+		PlayerPrefs.SetInt("xpLevel", xp);
 		PlayerPrefs.SetInt("newCharacterAvailable", newCharacterAvailable);
 		PlayerPrefs.SetInt("promoPressed", promoPressed);
 		PlayerPrefs.SetString("promoLink", promoLink);
@@ -745,7 +745,7 @@ public class GameData : MonoBehaviour
 	private static int waterboyKills = 0;
 	private static int greatgalKills = 0;
 	private static int rootKills = 0;
-	private static int xpLevel = 0;
+	private static int xp = 0;
 	private static bool beenStarted = false;
 	public static int newCharacterAvailable = 0;
 	public static int promoPressed = 0;

@@ -306,23 +306,23 @@ public class Prison : Slice
 	public static Prison CreateFirst (int index)
 	{
 		var newPrisonObj = PrefabFactory.Instance.CreateSlice(5);
-		var newPrismComponent = newPrisonObj.GetComponent<Prison>();
+		var newPrisonComponent = newPrisonObj.GetComponent<Prison>();
 
 		//Set Position
-		newPrismComponent.index = index;
-		newPrismComponent.transform.position += Vector3.forward * index;
+		newPrisonComponent.index = index;
+		newPrisonComponent.transform.position += Vector3.forward * index;
 
-		newPrismComponent.Color();
+		newPrisonComponent.Color();
 
 		//Create the base splice
-		bool[] slice = new bool[newPrismComponent.walkability.Length];
+		bool[] slice = new bool[newPrisonComponent.walkability.Length];
 
 		for (int i = 0; i < slice.Length; i++)
 		{
 			slice[i] = true;
 		}
 
-		newPrismComponent.addRooms(index, true);
+		newPrisonComponent.addRooms(index, true);
 		// Room side walls block those columns, except walls on the outer edges.
 		foreach (Room room in rooms)
 		{
@@ -338,11 +338,11 @@ public class Prison : Slice
 		}
 
 		// First open inner column gets the single entrance obstacle and is then closed.
-		for (int i = 1; i < newPrismComponent.walkability.Length - 1; i++)
+		for (int i = 1; i < newPrisonComponent.walkability.Length - 1; i++)
 		{
 			if (slice[i])
 			{
-				newPrismComponent.createObstacle(i, 1, 0, -1);
+				newPrisonComponent.createObstacle(i, 1, 0, -1);
 
 				slice[i] = false;
 
@@ -350,21 +350,21 @@ public class Prison : Slice
 			}
 		}
 
-		newPrismComponent.makeFencing(FencingType.Entrance, false, slice, true, true);
+		newPrisonComponent.makeFencing(FencingType.Entrance, false, slice, true, true);
 
 		for (int i = 0; i < slice.Length; i++)
 		{
 			if (!slice[i])
 			{
-				newPrismComponent.createFenceObstacle(i, 6, 0);
+				newPrisonComponent.createFenceObstacle(i, 6, 0);
 			}
 		}
 
 		//Make the floor and fencing; allow spawning on both floors
-		newPrismComponent.makeExterior(false, true, true, false);
+		newPrisonComponent.makeExterior(false, true, true, false);
 
 		//Populate the floor
-		newPrismComponent.Populate(0, 0, true, -1);
+		newPrisonComponent.Populate(0, 0, true, -1);
 
 
 
@@ -373,22 +373,22 @@ public class Prison : Slice
 
 		fencingStart = index;
 
-		return newPrismComponent;
+		return newPrisonComponent;
 	}
 
 	public static Prison CreateLast (int index)
 	{
 		var newPrisonObj = PrefabFactory.Instance.CreateSlice(5);
-		var newPrismComponent = newPrisonObj.GetComponent<Prison>();
+		var newPrisonComponent = newPrisonObj.GetComponent<Prison>();
 
 		//Set Position
-		newPrismComponent.index = index;
-		newPrismComponent.transform.position += Vector3.forward * index;
+		newPrisonComponent.index = index;
+		newPrisonComponent.transform.position += Vector3.forward * index;
 
-		newPrismComponent.Color();
+		newPrisonComponent.Color();
 
 		//Create the base splice
-		bool[] slice = new bool[newPrismComponent.walkability.Length];
+		bool[] slice = new bool[newPrisonComponent.walkability.Length];
 
 		var components = new Room.Component[slice.Length];
 
@@ -418,11 +418,11 @@ public class Prison : Slice
 		}
 
 		// Scans from the right, mirroring the entrance obstacle in CreateFirst.
-		for (int i = newPrismComponent.walkability.Length - 2; i > 0; i--)
+		for (int i = newPrisonComponent.walkability.Length - 2; i > 0; i--)
 		{
 			if (slice[i])
 			{
-				newPrismComponent.createObstacle(i, -1, 0, -1);
+				newPrisonComponent.createObstacle(i, -1, 0, -1);
 
 				slice[i] = false;
 
@@ -431,7 +431,7 @@ public class Prison : Slice
 		}
 
 		//Create Fencing
-		newPrismComponent.makeFencing(FencingType.Exit, false, slice, true, true);
+		newPrisonComponent.makeFencing(FencingType.Exit, false, slice, true, true);
 
 		for (int i = 0; i < slice.Length; i++)
 		{
@@ -440,16 +440,16 @@ public class Prison : Slice
 				switch (components[i])
 				{
 					case Room.Component.Corner_NE:
-						newPrismComponent.createFenceObstacle(i, 8, 0);
+						newPrisonComponent.createFenceObstacle(i, 8, 0);
 						break;
 					case Room.Component.Corner_SE:
-						newPrismComponent.createFenceObstacle(i, 8, 0);
+						newPrisonComponent.createFenceObstacle(i, 8, 0);
 						break;
 					case Room.Component.Corner_SW:
-						newPrismComponent.createFenceObstacle(i, 8, 0);
+						newPrisonComponent.createFenceObstacle(i, 8, 0);
 						break;
 					case Room.Component.Corner_NW:
-						newPrismComponent.createFenceObstacle(i, 8, 0);
+						newPrisonComponent.createFenceObstacle(i, 8, 0);
 						break;
 					default:
 						break;
@@ -458,10 +458,10 @@ public class Prison : Slice
 		}
 
 		//Make the floor and fencing; allow spawning on both floors
-		newPrismComponent.makeExterior(false, true, true, false);
+		newPrisonComponent.makeExterior(false, true, true, false);
 
 		//Populate the floor
-		newPrismComponent.Populate(0, 1, false, -1);
+		newPrisonComponent.Populate(0, 1, false, -1);
 
 
 
@@ -469,27 +469,27 @@ public class Prison : Slice
 
 		horizontalSpacing = 0;
 
-		return newPrismComponent;
+		return newPrisonComponent;
 	}
 
 	public static Prison CreateInterior (int index)
 	{
 		var newPrisonObj = PrefabFactory.Instance.CreateSlice(5);
-		var newPrismComponent = newPrisonObj.GetComponent<Prison>();
+		var newPrisonComponent = newPrisonObj.GetComponent<Prison>();
 
 		//Set Position
-		newPrismComponent.index = index;
-		newPrismComponent.transform.position += Vector3.forward * index;
+		newPrisonComponent.index = index;
+		newPrisonComponent.transform.position += Vector3.forward * index;
 
-		newPrismComponent.Color();
+		newPrisonComponent.Color();
 
 		//Check if we need to create a room on this index - this will update the rooms array if so
-		newPrismComponent.addRooms(index, false);
+		newPrisonComponent.addRooms(index, false);
 
 
 
 		//Create the base splice
-		bool[] slice = new bool[newPrismComponent.walkability.Length];
+		bool[] slice = new bool[newPrisonComponent.walkability.Length];
 
 		var components = new Room.Component[slice.Length];
 
@@ -521,7 +521,7 @@ public class Prison : Slice
 		}
 
 		//Create Fencing
-		newPrismComponent.makeFencing(FencingType.Interior, false, slice, true, true);
+		newPrisonComponent.makeFencing(FencingType.Interior, false, slice, true, true);
 
 		// Corridors joining adjacent rooms are added at least three rows apart and not near the
 		// end.
@@ -551,15 +551,15 @@ public class Prison : Slice
 							{
 								if (j == start)
 								{
-									newPrismComponent.createFenceObstacle(j, 7, 0);
+									newPrisonComponent.createFenceObstacle(j, 7, 0);
 								}
 								else if(j == end)
 								{
-									newPrismComponent.createFenceObstacle(j, 5, 0);
+									newPrisonComponent.createFenceObstacle(j, 5, 0);
 								}
 								else
 								{
-									newPrismComponent.createFenceObstacle(j, 0, 0);
+									newPrisonComponent.createFenceObstacle(j, 0, 0);
 								}
 								
 								slice[j] = true;
@@ -586,36 +586,36 @@ public class Prison : Slice
 			{
 				if (i == 0 && components[i] != Room.Component.Vertical_Left && components[i] != Room.Component.Vertical_Right)
 				{
-					newPrismComponent.createFenceObstacle(i, 7, 0);
+					newPrisonComponent.createFenceObstacle(i, 7, 0);
 				}
 				else if (i == slice.Length - 1 && components[i] != Room.Component.Vertical_Left && components[i] != Room.Component.Vertical_Right)
 				{
-					newPrismComponent.createFenceObstacle(i, 5, 0);
+					newPrisonComponent.createFenceObstacle(i, 5, 0);
 				}
 				else
 				{
 					switch (components[i])
 					{
 						case Room.Component.Corner_NE:
-							newPrismComponent.createFenceObstacle(i, 4, 0);
+							newPrisonComponent.createFenceObstacle(i, 4, 0);
 							break;
 						case Room.Component.Corner_SE:
-							newPrismComponent.createFenceObstacle(i, 2, 0);
+							newPrisonComponent.createFenceObstacle(i, 2, 0);
 							break;
 						case Room.Component.Corner_SW:
-							newPrismComponent.createFenceObstacle(i, 1, 0);
+							newPrisonComponent.createFenceObstacle(i, 1, 0);
 							break;
 						case Room.Component.Corner_NW:
-							newPrismComponent.createFenceObstacle(i, 3, 0);
+							newPrisonComponent.createFenceObstacle(i, 3, 0);
 							break;
 						case Room.Component.Vertical_Left:
-							newPrismComponent.createFenceObstacle(i, 0, -1);
+							newPrisonComponent.createFenceObstacle(i, 0, -1);
 							break;
 						case Room.Component.Vertical_Right:
-							newPrismComponent.createFenceObstacle(i, 0, -1);
+							newPrisonComponent.createFenceObstacle(i, 0, -1);
 							break;
 						case Room.Component.Horizontal:
-							newPrismComponent.createFenceObstacle(i, 0, 0);
+							newPrisonComponent.createFenceObstacle(i, 0, 0);
 							break;
 						default:
 							break;
@@ -625,42 +625,42 @@ public class Prison : Slice
 		}
 
 		//Make the floor and fencing; allow spawning on both floors
-		newPrismComponent.makeExterior(false, true, true, false);
+		newPrisonComponent.makeExterior(false, true, true, false);
 
 		//Populate the floor
-		newPrismComponent.Populate(0, 1, false, -1);
+		newPrisonComponent.Populate(0, 1, false, -1);
 
 
 
 		remainingLength--;
 		horizontalSpacing++;
 
-		return newPrismComponent;
+		return newPrisonComponent;
 	}
 
 	public static Prison CreateBlank (int index)
 	{
 		var newPrisonObj = PrefabFactory.Instance.CreateSlice(5);
-		var newPrismComponent = newPrisonObj.GetComponent<Prison>();
+		var newPrisonComponent = newPrisonObj.GetComponent<Prison>();
 		
 		//Set Position
-		newPrismComponent.index = index;
-		newPrismComponent.transform.position += Vector3.forward * index;
+		newPrisonComponent.index = index;
+		newPrisonComponent.transform.position += Vector3.forward * index;
 
-		newPrismComponent.Color();
+		newPrisonComponent.Color();
 
 		//Make the floor and fencing; allow spawning on both floors
-		newPrismComponent.makeExterior(false, true, true, false);
+		newPrisonComponent.makeExterior(false, true, true, false);
 
 		//Populate the floor
-		newPrismComponent.Populate(0, 1, false, -1);
+		newPrisonComponent.Populate(0, 1, false, -1);
 		// Blank slices have no fencing, so every cell is walkable.
-		newPrismComponent.SetFullyTraversable();
+		newPrisonComponent.SetFullyTraversable();
 
 
 
 		remainingLength--;
 
-		return newPrismComponent;
+		return newPrisonComponent;
 	}
 }

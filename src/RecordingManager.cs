@@ -152,8 +152,8 @@ public class RecordingManager : MonoBehaviour {
 
 	public void ShareScreenshot(ShareType shareType = ShareType.GENERAL)
 	{
-		Camera camA = DeathCamera.Instance.GetComponent<Camera>();
-		RenderTexture renderTexture = camA.targetTexture;
+		Camera cam = DeathCamera.Instance.GetComponent<Camera>();
+		RenderTexture renderTexture = cam.targetTexture;
 		
 		if(renderTexture == null) 
 		{ 
@@ -163,7 +163,7 @@ public class RecordingManager : MonoBehaviour {
 		Texture2D screenShot = new Texture2D( renderTexture.width,  renderTexture.height, TextureFormat.RGB24, true );
 		Rect r = new Rect(0f, 0f, renderTexture.width, renderTexture.height);
 		
-		RenderTexture.active = camA.targetTexture;
+		RenderTexture.active = cam.targetTexture;
 		
 		screenShot.ReadPixels(r, 0, 0, true);
 		screenShot.Apply();

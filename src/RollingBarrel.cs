@@ -3,11 +3,11 @@ using UnityEngine;
 public class RollingBarrel : MonoBehaviour {
 
 	public float radius;
-	float c;
+	float circumference;
 	float speed;
 
 	void Awake(){
-		c = (Mathf.PI * 2) * radius;
+		circumference = (Mathf.PI * 2) * radius;
 		
 	}
 
@@ -38,6 +38,6 @@ public class RollingBarrel : MonoBehaviour {
 
 	private float RollDistToAngle(float rollDist)
 	{
-		return (rollDist / c) * 360.0f;
+		return (rollDist / circumference) * 360.0f;
 	}
 }

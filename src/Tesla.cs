@@ -254,9 +254,9 @@ public class Tesla : Slice
 			}
 
 			// Range 4, with 3 to 5 seconds between arcs for each concurrent loop.
-			TeslaCoil tesla_coil = TeslaCoil.Create(4,3,5,spawnRate);
-			tesla_coil.transform.position += new Vector3(tesla.walkability.Length/2-1, tesla.SurfaceHeight(), tesla.index);
-			tesla_coil.transform.parent = tesla.transform;
+			TeslaCoil teslaCoil = TeslaCoil.Create(4,3,5,spawnRate);
+			teslaCoil.transform.position += new Vector3(tesla.walkability.Length/2-1, tesla.SurfaceHeight(), tesla.index);
+			teslaCoil.transform.parent = tesla.transform;
 		}
 		
 		tesla.Populate(minZombies, maxZombies, false);

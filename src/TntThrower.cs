@@ -13,19 +13,19 @@ public class TntThrower : Enemy
 
 	public static TntThrower Create(Slice slice, int x)
 	{
-		GameObject gruntObj = PrefabFactory.Instance.CreateTntThrower();
-        TntThrower grunt = gruntObj.GetComponent<TntThrower>();
+		GameObject tntThrowerObj = PrefabFactory.Instance.CreateTntThrower();
+        TntThrower tntThrower = tntThrowerObj.GetComponent<TntThrower>();
 
-		grunt.transform.position = new Vector3( x, slice.SurfaceHeight(), slice.Index());
-		grunt.groundPosition = grunt.transform.position;
+		tntThrower.transform.position = new Vector3( x, slice.SurfaceHeight(), slice.Index());
+		tntThrower.groundPosition = tntThrower.transform.position;
 
-		grunt.groundTarget = grunt.groundPosition;
-		grunt.slice = slice;
-		grunt.targetSlice = slice;
-		slice.AddEnemy(grunt);
+		tntThrower.groundTarget = tntThrower.groundPosition;
+		tntThrower.slice = slice;
+		tntThrower.targetSlice = slice;
+		slice.AddEnemy(tntThrower);
 		slice.Claim(x);
-		grunt.curClaim = x;
-		return grunt;
+		tntThrower.curClaim = x;
+		return tntThrower;
 	}
 
 	protected override void Start()
